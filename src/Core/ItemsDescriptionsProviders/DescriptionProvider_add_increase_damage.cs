@@ -1,0 +1,20 @@
+namespace RallaLia.DiceBreaker.Core.ItemsDescriptionsProviders
+{
+  public class DescriptionProvider_add_increase_damage : IItemDescriptionProvider
+  {
+    private static string _LocalizationId = null;
+
+
+    public string GetDescription(ItemLevel level)
+    {
+      if (_LocalizationId == null) _LocalizationId = "description_of_" + ItemType.add_increase_damage.ToString();
+
+      // A duration above 1 picks the "_s" key. {0} is the value and {1} is the duration.
+      return string.Format(LocalizationManager.GetLocalizedString(_LocalizationId +
+        (GameManager.Instance.GetIncreaseDamageModifireDuration(level) > 1 ? "_s" : string.Empty)),
+        GameManager.Instance.GetIncreaseDamageModifireValue(level),
+        GameManager.Instance.GetIncreaseDamageModifireDuration(level)
+        );
+    }
+  }
+}
