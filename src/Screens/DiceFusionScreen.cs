@@ -114,9 +114,9 @@ public class DiceFusionScreen : GameScreen
         yield return new WaitForSeconds(0.1f);
 
         // This achievement needs two Epic items fused into a Divine one.
-        if (mergedItem.Level == EquipmentItem.ItemLevel.Divine 
-            && firsItem.Item.Level == EquipmentItem.ItemLevel.Epic 
-            && secondItem.Item.Level == EquipmentItem.ItemLevel.Epic 
+        if (mergedItem.Level == ItemLevel.Lv6 
+            && firsItem.Item.Level == ItemLevel.Lv5 
+            && secondItem.Item.Level == ItemLevel.Lv5 
             && Social.localUser.authenticated)
         {
             Social.ReportProgress("YOUR_ACHIEVEMENT_ID_FUSION", 100.0f, (success) => {});

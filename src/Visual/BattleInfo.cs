@@ -52,11 +52,11 @@ namespace RallaLia.DiceBreaker.Visual
         IEnumerator ShowAndHide(string message, Action callback)
         {
             Message.text = message;
-            yield return StartCoroutine(AnimatorHelper.PlayFromBegining(_animator, SHOW_HASH));
+            yield return StartCoroutine(AnimatorHelper.PlayFromBegining(_animator, SHOW_HASH, null));
             // The message stays visible 0.5s plus 15ms per character. For example, 20 characters
             // give 0.8s.
             yield return new WaitForSeconds(0.5f + message.Length * 0.015f);
-            yield return StartCoroutine(AnimatorHelper.PlayFromBegining(_animator, HIDE_HASH));
+            yield return StartCoroutine(AnimatorHelper.PlayFromBegining(_animator, HIDE_HASH, null));
             // The callback runs only after the hide animation has finished.
             if (callback != null)
             {

@@ -1,0 +1,63 @@
+// Stand-in for the Unity engine (UnityEngine.UI): the graphics (Text, Image, RawImage); they keep their values and draw nothing.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        Color _color = Color.white;
+        public bool raycastTarget = true;
+
+        public virtual Color color
+        {
+            get { return _color; }
+            set { _color = value; }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable = true;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        string _text = "";
+        public int fontSize = 14;
+
+        public virtual string text
+        {
+            get { return _text; }
+            set { _text = value ?? ""; }
+        }
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled,
+        }
+
+        float _fillAmount = 1f;
+        public Sprite sprite;
+        public Type type;
+        public bool preserveAspect;
+
+        /// <summary>Clamped to [0, 1].</summary>
+        public float fillAmount
+        {
+            get { return _fillAmount; }
+            set { _fillAmount = Mathf.Clamp01(value); }
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture2D texture;
+    }
+}
