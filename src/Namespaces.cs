@@ -6,4 +6,3 @@ namespace RallaLia.DiceBreaker.Character { }
 namespace RallaLia.DiceBreaker.DiceRealm { }
 namespace RallaLia.DiceBreaker.Encounter.Reward { }
 namespace RallaLia.DiceBreaker.Persistence { }
-namespace RallaLia.DiceBreaker.Core { }

@@ -1,0 +1,12 @@
+namespace RallaLia.DiceBreaker.Core
+{
+  /// <summary>
+  /// The value indexes the box prices and dice counts of the balance data.
+  /// </summary>
+  public enum DiceBoxSize
+  {
+    Small,
+    Large,
+    Mega
+  }
+}
