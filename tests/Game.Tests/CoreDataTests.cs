@@ -12,11 +12,10 @@ using Xunit;
 
 public class CoreDataTests : IDisposable
 {
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "core-data-tests-" + Guid.NewGuid());
+    private readonly string _folder = TestGame.NewDataFolder();
 
     public CoreDataTests()
     {
-        Environment.SetEnvironmentVariable("DICEBREAKER_DATA", _folder);
         Engine.Reset();
         LocalizationManager.SetLangCode(0);
     }
@@ -27,20 +26,9 @@ public class CoreDataTests : IDisposable
         Directory.Delete(_folder, true);
     }
 
-    /// <summary>
-    /// Starts the game as the splash screen does: the GameManager of the core scene runs Initialize.
-    /// </summary>
     private static GameManager StartGame()
     {
-        Engine.Reset();
-        var gameManager = new GameObject("GameManager").AddComponent<GameManager>();
-        gameManager.SaveCoverImage = new Texture2D(1, 1);
-        IEnumerator initialize = gameManager.Initialize();
-        for (int i = 0; initialize.MoveNext(); i++)
-        {
-            Assert.True(i < 10, "Initialize did not end");
-        }
-        return GameManager.Instance;
+        return TestGame.Start();
     }
 
     private static Episode[] EasyEpisodes(GameManager gameManager)
