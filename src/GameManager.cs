@@ -313,6 +313,14 @@ namespace RallaLia.DiceBreaker
             return Configuration.JudgmentClockHandDefaultSpeed;
         }
 
+        /// <summary>
+        /// The clock hand speed of the fastest opponent beaten, the floor of the player's clock.
+        /// </summary>
+        public float GetMinClockHandSpeed()
+        {
+            return _progress.MinClockHandSpeed;
+        }
+
         public float GetOpponentChanceToGetDiamondsModifire()
         {
             return Configuration.OpponentChanceToGetDiamondsModifire;

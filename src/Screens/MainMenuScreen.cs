@@ -47,12 +47,12 @@ using RallaLia.DiceBreaker.Visual;
                                 GameManager.Instance.Variables.SetBool("autoattack", v);
                                 GameManager.Instance.SaveGame();
 
-                                ScreensManager.Instance.NavigateTo(typeof(EpisodeSelectionScreen), new EpisodesContext(DificultyLevel.Easy));
+                                DificultyLevelSelector.Show(_dificultylevelsContext);
                             }); 
                     }
                     else
                     {
-                        ScreensManager.Instance.NavigateTo(typeof(EpisodeSelectionScreen), new EpisodesContext(DificultyLevel.Easy));
+                        DificultyLevelSelector.Show(_dificultylevelsContext);
                     }
                 }); 
  

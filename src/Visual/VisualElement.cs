@@ -5,12 +5,12 @@ using UnityEngine;
 namespace RallaLia.DiceBreaker.Visual
 {
     /// <summary>
-    /// Base of the widgets: Show and Hide turn the object on and off and then call back. A widget
-    /// that starts deactivated turns itself off at the end of its first frame.
+    /// A widget, and the base of the widgets: Show and Hide turn the object on and off and then
+    /// call back. A widget that starts deactivated turns itself off at the end of its first frame.
     /// </summary>
-    public abstract class VisualElement : MonoBehaviour
+    public class VisualElement : MonoBehaviour
     {
-        protected VisualElement()
+        public VisualElement()
         {
         }
 

@@ -286,4 +286,20 @@ public class BattleRulesTests : IDisposable
         Assert.Equal(31L, summary.GetExperience(true));
         Assert.Equal(15L, summary.GetExperience(false));
     }
+
+    [Fact]
+    public void StandardAi_BuysABoostForItselfOnce()
+    {
+        var opponent = Side(false, Die(ItemType.add_increase_damage, ItemLevel.Lv2));
+        var player = Side(true);
+        player.Action = BattleAction.Defend;
+        opponent.Diamonds = 10;
+
+        new StandardAi().OnActionSelection(opponent, player);
+
+        Assert.Equal(BattleAction.Attack, opponent.Action);
+        Assert.Equal(9, opponent.Diamonds);
+        Assert.Equal(10f + Game.GetIncreaseDamageModifireValue(ItemLevel.Lv2), opponent.Statistics.Damage, 4);
+        Assert.Empty(player.Modifires);
+    }
 }

@@ -1,0 +1,10 @@
+namespace RallaLia.DiceBreaker
+{
+    public enum TransitionPhase
+    {
+        Covered,
+        Uncovering,
+        Uncovered,
+        Covering,
+    }
+}
