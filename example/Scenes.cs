@@ -4,6 +4,7 @@ using System.Linq;
 using RallaLia.DiceBreaker;
 using RallaLia.DiceBreaker.Comics;
 using RallaLia.DiceBreaker.Core;
+using RallaLia.DiceBreaker.Encounter;
 using RallaLia.DiceBreaker.Screens;
 using RallaLia.DiceBreaker.Visual;
 using UnityEngine;
@@ -88,9 +89,78 @@ namespace Example
                 Child<DiceInfo>(screen, "DiceInfo");
             });
 
-            // The battle part comes here once BattleManager's fields are fixed: the scenes
-            // BattleSelectionScreen and BattleScreen (BattleManager, BattleFxManager,
-            // AutoAttackManager and the battle widgets), and the "Opponents/<name>" prefabs in Load.
+            Filler.Prefabs["BattleElementPrefab"] = Prefab<BattleElement>("BattleElement", element =>
+            {
+                Filler.Fill(element.gameObject);
+                element.StatusLock.sprite = new Sprite() { name = "lock" };
+                element.StatusDone.sprite = new Sprite() { name = "done" };
+                element.StatusFail.sprite = new Sprite() { name = "fail" };
+                element.StatusNew.sprite = new Sprite() { name = "new" };
+            });
+            Screen<BattleSelectionScreen>(false);
+            Filler.Prefabs["SlotPrefab"] = Prefab<BattleShopItemSlot>("BattleShopItemSlot");
+            SceneManager.RegisterScene(typeof(BattleScreen).Name, Battle);
+            Opponents.Register();
+        }
+
+        /// <summary>
+        /// The battle scene: the screen, the battle manager with its widgets, the effects and the
+        /// auto-attack manager. What Filler cannot know: the choice and activator widgets are
+        /// buttons themselves, the dice come in rows of six and the values to pick in six buttons,
+        /// a banner per action, the player's own powerups panel, the shopkeeper in the shop, and
+        /// the pictures named after the levels, items and the knock-out they show.
+        /// </summary>
+        private static void Battle()
+        {
+            new GameObject(typeof(BattleScreen).Name, typeof(BattleScreen));
+            BattleManager battle = new GameObject("BattleManager").AddComponent<BattleManager>();
+            battle.BattleInfo = Child<BattleInfo>(battle, "BattleInfo", info => info.gameObject.AddComponent<Animator>());
+            battle.BtnSelectAttack = Button<ButtonSelectAttack>(battle, "BtnSelectAttack");
+            battle.BtnSelectDefens = Button<ButtonSelectDefens>(battle, "BtnSelectDefens");
+            battle.BtnSelectShop = Button<ButtonSelectShop>(battle, "BtnSelectShop");
+            battle.BtnSelectSurrender = Button<ButtonSelectSurrender>(battle, "BtnSelectSurrender");
+            foreach (ActivatorButton activator in new ActivatorButton[] { battle.BtnUsePotion = Button<PotionActivatorButton>(battle, "BtnUsePotion"),
+                battle.BtnUseShield = Button<ShieldActivatorButton>(battle, "BtnUseShield"),
+                battle.BtnUseSpecialAttack = Button<SpecialAttackActivatorButton>(battle, "BtnUseSpecialAttack") })
+            {
+                activator.Button = activator.GetComponent<Button>();
+            }
+            battle.PlayerDiceThrowResults = Child<DiceThrowResults>(battle, "PlayerDiceThrowResults",
+                results => results.DiceWidgets = Row<DiceWidget>(results, "DiceWidgets", DiceBreakerRules.DICES_COUNT, widget =>
+                {
+                    // The value asked for is written on the reroll mark.
+                    widget.RerollMark = Filler.Child(widget.transform, "RerollMark");
+                    widget.DesiredValueText = Child<Text>(widget.RerollMark.transform, "DesiredValueText");
+                }));
+            battle.DiceThrowResults = Child<ShowDiceThrowResults>(battle, "DiceThrowResults",
+                results => results.Dices = Row<Dice3d>(results, "Dices", DiceBreakerRules.DICES_COUNT));
+            battle.DiceDesiredValue = Child<DiceDesiredValue>(battle, "DiceDesiredValue", picker => picker.ValueButtons = Enum.GetValues(typeof(DiceValue))
+                .Cast<DiceValue>().Select(value => Child<Button>(picker, "Value" + ((int)value + 1))).ToArray());
+            string[] actions = Enum.GetNames(typeof(BattleAction));
+            Filler.Marks.UnionWith(actions);
+            foreach (TurnActionInfo info in new[] { battle.PlayerTurnActionInfo = Child<TurnActionInfo>(battle, "PlayerTurnActionInfo"),
+                battle.OpponentTurnActionInfo = Child<TurnActionInfo>(battle, "OpponentTurnActionInfo") })
+            {
+                info.Banners = actions.Select(action => Filler.Child(info.transform, action)).ToArray();
+            }
+            battle.PlayerStatusPowerups = Child<PlayerPowerups>(battle, "PlayerStatusPowerups", powerups => powerups.IsPlayer = true);
+            battle.Shop = Child<ShopElement>(battle, "Shop");
+            battle.ShopKeeper = Child<ShopKeeperController>(battle.Shop, "ShopKeeper", keeper => keeper.Id = "battle");
+            battle.ShopItems = Child<ShopItemsCarusel>(battle, "ShopItems", carusel =>
+            {
+                carusel.LevelsSprites = Enumerable.Range(0, (sbyte)ItemLevel.Lv6 + 1).Select(level => new Sprite() { name = ((ItemLevel)level).ToString() }).ToArray();
+                carusel.ShopItemsIconsSprites = typeof(BattleShopItem).Assembly.GetTypes()
+                    .Where(type => type.IsSubclassOf(typeof(BattleShopItem)) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+                    .Select(type => ((BattleShopItem)Activator.CreateInstance(type)).ShopItemName).Where(name => name != null)
+                    .Select(name => new Sprite() { name = name }).ToArray();
+            });
+            new GameObject("BattleFxManager", typeof(BattleFxManager));
+            new GameObject("AutoAttackManager", typeof(AutoAttackManager));
+            FillScene();
+            battle.BattleInfo.KOSprite.sprite = new Sprite() { name = "KO" };
+            // The player's avatar shows only in its own phases, and its aura only while charging.
+            battle.PlayerBehaviour.EnergyAura.SetActive(false);
+            battle.PlayerBehaviour.gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -152,6 +222,19 @@ namespace Example
                 setup(child);
             }
             return child;
+        }
+
+        /// <summary>
+        /// A widget that is a button too, on the same object.
+        /// </summary>
+        private static T Button<T>(Component parent, string name) where T : Component
+        {
+            return Filler.Child(parent.transform, name, typeof(Button), typeof(T)).GetComponent<T>();
+        }
+
+        private static T[] Row<T>(Component parent, string name, int count, Action<T> setup = null) where T : Component
+        {
+            return Enumerable.Range(0, count).Select(i => Child<T>(parent, name + i, setup)).ToArray();
         }
 
         private static T SlotRow<T>(Component parent, string name, int slots) where T : EquipmentSlots

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using RallaLia.DiceBreaker;
+using RallaLia.DiceBreaker.Encounter;
 using RallaLia.DiceBreaker.Screens;
 using RallaLia.DiceBreaker.Visual;
 using UnityEngine;
@@ -13,10 +14,11 @@ namespace Example
 {
     /// <summary>
     /// What the player would see, one line per thing: the screen, the active labels with their
-    /// text, the buttons and other controls, the pictures shown, the dice, the carousels' selection
-    /// and the marks (a lock, a glow, a credits page). An object is named as in the scene, "(Clone)" left out,
-    /// with [n] (0-based, in scene order) when several share the name; commands address objects
-    /// the same way.
+    /// text, the buttons and other controls, the pictures shown, the dice, the carousels' selection,
+    /// the judgment clock's hand and sections, the hit targets that take taps, and the marks (a
+    /// lock, a glow, a powerup, a shield). What an animation has hidden is left out. An object is
+    /// named as in the scene, "(Clone)" left out, with [n] (0-based, in scene order) when several
+    /// share the name; commands address objects the same way.
     /// </summary>
     public class View
     {
@@ -37,14 +39,14 @@ namespace Example
 
             List<GameObject> objects = All().ToList();
             Dictionary<string, List<GameObject>> all = objects.GroupBy(Name).ToDictionary(g => g.Key, g => g.ToList());
-            foreach (GameObject go in objects.Where(g => g.activeInHierarchy))
+            foreach (GameObject go in objects.Where(g => g.activeInHierarchy && !AnimatedAway(g.transform)))
             {
                 string name = Display(go, all);
                 foreach (Component c in go.GetComponents<Component>())
                 {
                     Text text = c as Text;
                     Selectable control = c as Selectable;
-                    Sprite picture = c is Image ? ((Image)c).sprite : c is SpriteRenderer ? ((SpriteRenderer)c).sprite : null;
+                    Sprite picture = c is Image && ((Image)c).enabled ? ((Image)c).sprite : c is SpriteRenderer && ((SpriteRenderer)c).enabled ? ((SpriteRenderer)c).sprite : null;
                     if (text && text.enabled && !string.IsNullOrEmpty(text.text))
                     {
                         view.Add(c, "label " + name + ": " + text.text.Replace("\n", " "));
@@ -63,6 +65,34 @@ namespace Example
                         view.Add(c, "die " + Name(slot.parent.gameObject) + "/" + Name(slot.gameObject) + "/" + Name(go) + ": "
                             + ((DraggableItem)c).Item.Type + " " + ((DraggableItem)c).Item.Level);
                     }
+                    else if (c is Dice3d)
+                    {
+                        GameObject owner = go.transform.parent.GetComponent<DiceWidget>() ? go.transform.parent.gameObject : go;
+                        view.Add(c, "die " + Display(owner, all) + ": " + ((int)((Dice3d)c).Value + 1));
+                    }
+                    else if (c is ClockHand)
+                    {
+                        view.Add(c, "hand " + name + ": " + Degrees(((ClockHand)c).Position));
+                    }
+                    else if (c is ClockSection && ((ClockSection)c).Width > 0f)
+                    {
+                        ClockSection section = (ClockSection)c;
+                        float start = section.Position - section.Width / 2f, end = section.Position + section.Width / 2f;
+                        view.Add(c, "section " + name + ": " + Degrees(start) + "-" + Degrees(end) + ", bonus "
+                            + (section.BonusAtEnd ? Degrees(end - section.BonusWidth) + "-" + Degrees(end) : Degrees(start) + "-" + Degrees(start + section.BonusWidth)));
+                    }
+                    else if (c is ShieldEffect)
+                    {
+                        view.Add(c, "mark " + name);
+                    }
+                    else if (c is PowerupIcon)
+                    {
+                        view.Add(c, "mark " + Name(go.transform.parent.gameObject) + "/" + Name(go));
+                    }
+                    else if (c is HitTarget && ((HitTarget)c).IsEnabled)
+                    {
+                        view.Add(c, "target " + name);
+                    }
                     else if (c is ItemsCarusel && ((ItemsCarusel)c).SelectedItem)
                     {
                         ItemsCarusel carusel = (ItemsCarusel)c;
@@ -76,6 +106,28 @@ namespace Example
                 }
             }
             return view;
+        }
+
+        /// <summary>
+        /// An object its own or a parent's animation has hidden: the Animator has played "Hide"
+        /// to its end.
+        /// </summary>
+        private static bool AnimatedAway(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                Animator animator = t.GetComponent<Animator>();
+                if (animator && animator.GetCurrentAnimatorStateInfo(0).IsName("Hide") && animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static string Degrees(float angle)
+        {
+            return angle.ToString("0") + "°";
         }
 
         private static string Control(Selectable control, string name)

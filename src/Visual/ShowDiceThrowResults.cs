@@ -28,9 +28,10 @@ namespace RallaLia.DiceBreaker.Visual
             Show();
             for (int i = 0; i < Dices.Length; i++)
             {
-                // Shown first: a die turns to its value in a coroutine.
+                // Shown first: a die turns to its value in a coroutine. A die marked for a
+                // redraw counts, and shows, the face chosen for it.
                 Dices[i].Show();
-                Dices[i].Value = results[i].Value;
+                Dices[i].Value = results[i].DesiredValue;
             }
         }
     }

@@ -30,9 +30,13 @@ public class BattleTests : IDisposable
     private readonly string _folder = TestGame.NewDataFolder();
     private readonly Vector2 _tap = new Vector2(540f, 960f);
 
+    /// <summary>
+    /// The game as the splash screen leaves it, with the example's scenes and the standard
+    /// opponent; the comic screen is stood in for.
+    /// </summary>
     public BattleTests()
     {
-        TestBattle.Start<OpponentAttack>();
+        TestGame.StartInCore();
         SceneManager.RegisterScene(typeof(ComicScreen).Name, () => new GameObject("Comic").AddComponent<ComicStandIn>());
         UnityEngine.Random.InitState(7);
     }
@@ -121,7 +125,7 @@ public class BattleTests : IDisposable
 
         // The first battle's comic would go on to the battle with the element's context.
         ScreensManager.Instance.NavigateTo(typeof(BattleScreen), element(0).Battle);
-        Engine.Step(0.1f);
+        Engine.Run(1f);
         BattleManager battle = BattleManager.Instance;
         bool shopped = false;
         float specialAttackDamage = 0f;

@@ -6,7 +6,7 @@ using RallaLia.DiceBreaker.Encounter;
 using RallaLia.DiceBreaker.Visual;
 using SimpleMessageSystem;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class BattleWidgetsTests : IDisposable
@@ -15,15 +15,12 @@ public class BattleWidgetsTests : IDisposable
     private readonly Vector2 _tap = new Vector2(540f, 960f);
 
     /// <summary>
-    /// The core scene's managers as the splash screen leaves them.
+    /// The game as the splash screen leaves it, with the example's scenes and the standard
+    /// opponent.
     /// </summary>
     public BattleWidgetsTests()
     {
-        TestGame.Start();
-        var sound = new GameObject("SoundManager");
-        sound.SetActive(false);
-        TestBattle.Fill(sound.AddComponent<SoundManager>());
-        sound.SetActive(true);
+        TestGame.StartInCore();
     }
 
     public void Dispose()
@@ -89,21 +86,9 @@ public class BattleWidgetsTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>
-    /// An attack whose hit handler the test can call, as its hit coroutine does.
-    /// </summary>
-    private class TappableAttack : OpponentAttack
-    {
-        public void Tap(Vector2 position)
-        {
-            OnHit(position);
-        }
-    }
-
     [Fact]
     public void HitsLowerTheHitSidesLifeThroughItsTurnDataAndFeedTheSpecialAttack()
     {
-        TestBattle.Start<TappableAttack>();
         Episode episode = GameManager.Instance.GetEpisodes(DificultyLevel.Easy)[0].Episode;
         ScreensManager.Instance.NavigateTo(typeof(RallaLia.DiceBreaker.Screens.BattleScreen), new BattleContext(episode.Battles[0], DificultyLevel.Easy));
         BattleManager battle = BattleManager.Instance;
@@ -126,7 +111,15 @@ public class BattleWidgetsTests : IDisposable
         Assert.Equal(1, opponentMessages);
         Assert.True(BattleFxManager.Instance.NormalHit.isPlaying);
 
-        ((TappableAttack)battle.OpponentBehaviour.Attack).Tap(_tap);
+        // The opponent's first hit on the player, as its attack phase lands them on the avatar.
+        battle.PlayerBehaviour.Show();
+        OpponentAttack attack = battle.OpponentBehaviour.Attack;
+        attack.StartCoroutine(attack.SimulateOpponentAttck());
+        for (int i = 0; i < 100 && battle.PlayerTurnData.Life == playerLife; i++)
+        {
+            Engine.Step(1f / 30f);
+        }
+        attack.Stop();
         Assert.Equal(playerLife - opponentDamage, battle.PlayerTurnData.Life);
         Assert.Equal(playerDamage, battle.PlayerTurnData.CumulateDamage);
         Assert.Equal(1, playerMessages);
@@ -138,31 +131,19 @@ public class BattleWidgetsTests : IDisposable
     [Fact]
     public void TappingADieAndPickingAValueMarksItForAReroll()
     {
-        var results = new GameObject("Results").AddComponent<DiceThrowResults>();
-        var widget = new GameObject("Die").AddComponent<DiceWidget>();
-        widget.Dice = new GameObject("Dice3d").AddComponent<Dice3d>();
-        widget.Dice.DiceSlot = widget.Dice.transform;
-        widget.RerollMark = new GameObject("Mark");
-        widget.DesiredValueText = new GameObject("Desired").AddComponent<Text>();
-        results.DiceWidgets = new[] { widget };
-
-        var pickerObject = new GameObject("Picker");
-        pickerObject.SetActive(false);
-        var picker = pickerObject.AddComponent<DiceDesiredValue>();
-        picker.ValueButtons = new Button[6];
-        for (int i = 0; i < 6; i++)
-        {
-            picker.ValueButtons[i] = new GameObject("Value" + i).AddComponent<Button>();
-            picker.ValueButtons[i].transform.SetParent(pickerObject.transform);
-        }
-        pickerObject.SetActive(true);
+        SceneManager.LoadScene(typeof(RallaLia.DiceBreaker.Screens.BattleScreen).Name, LoadSceneMode.Additive);
         Engine.Step(0.1f);
+        DiceThrowResults results = BattleManager.Instance.PlayerDiceThrowResults;
+        DiceWidget widget = results.DiceWidgets[0];
+        DiceDesiredValue picker = BattleManager.Instance.DiceDesiredValue;
+        GameObject pickerObject = picker.gameObject;
         DiceRoll selected = null;
         picker.OnSelected += r => selected = r;
         widget.OnClick = r => picker.Show(r);
 
         var roll = new DiceRoll { Value = DiceValue.Two, DesiredValue = DiceValue.Two };
-        results.Show(new[] { roll });
+        var others = new DiceRoll { Value = DiceValue.One, DesiredValue = DiceValue.One };
+        results.Show(new[] { roll, others, others, others, others, others });
         Engine.Step(0.1f);
         Assert.False(widget.RerollMark.activeSelf);
 
@@ -175,6 +156,9 @@ public class BattleWidgetsTests : IDisposable
         Assert.False(pickerObject.activeSelf);
         Assert.True(widget.RerollMark.activeSelf);
         Assert.Equal("5", widget.DesiredValueText.text);
+        // The throw shown before the attack counts the marked die with the face chosen for it.
+        BattleManager.Instance.DiceThrowResults.Show(new[] { roll, others, others, others, others, others });
+        Assert.Equal(DiceValue.Five, BattleManager.Instance.DiceThrowResults.Dices[0].Value);
 
         // Picking the rolled value again unmarks the die.
         Engine.Click(widget.gameObject);

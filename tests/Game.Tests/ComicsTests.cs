@@ -8,7 +8,6 @@ using RallaLia.DiceBreaker.Comics;
 using RallaLia.DiceBreaker.Core;
 using RallaLia.DiceBreaker.Screens;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -24,9 +23,7 @@ namespace Game.Tests
         /// </summary>
         public ComicsTests()
         {
-            TestGame.Start();
-            Example.Scenes.Register();
-            SceneManager.LoadScene("core", LoadSceneMode.Additive);
+            TestGame.StartInCore();
         }
 
         public void Dispose()

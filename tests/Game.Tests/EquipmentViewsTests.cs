@@ -5,7 +5,6 @@ using RallaLia.DiceBreaker.Screens;
 using RallaLia.DiceBreaker.Visual;
 using SimpleMessageSystem;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 using Xunit;
 
@@ -22,11 +21,9 @@ namespace Game.Tests
         /// </summary>
         public EquipmentViewsTests()
         {
-            _player = TestGame.Start().GetPlayer();
+            _player = TestGame.StartInCore().GetPlayer();
             System.Array.Clear(_player.Bag, 0, _player.Bag.Length);
             System.Array.Clear(_player.Equipment, 0, _player.Equipment.Length);
-            Example.Scenes.Register();
-            SceneManager.LoadScene("core", LoadSceneMode.Additive);
         }
 
         public void Dispose()

@@ -21,6 +21,8 @@ namespace Game.Tests
         public StartTests()
         {
             Engine.Reset();
+            // Repeatable dice: a box's dice differ, and a throw has a die to mark.
+            UnityEngine.Random.InitState(3);
         }
 
         public void Dispose()
@@ -172,6 +174,37 @@ namespace Game.Tests
             Run("wait 3");
             Assert.Equal(0.5f, SoundManager.Instance.MusicVolume);
             Assert.Equal(0.05f, GameManager.Instance.ClockHandCalibration);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ABattleIsReachedPastTheLocksPlayedWithAutoAttackAndWonWithTheGift()
+        {
+            Player player = Launch();
+            Run("tap StartButton");
+            Run("tap YesButton");
+            Assert.Equal("(no change)\n", Run("tap SelectDificultyLevel2Button"));
+            Run("tap SelectDificultyLevel1Button");
+            Run("wait 2");
+            Run("tap EpisodeElement[0]");
+            Assert.Contains("+ picture StatusLock[1]: lock", Run("wait 2"));
+            Assert.Equal("(no change)\n", Run("tap BattleElement[1]"));
+            Run("tap BattleElement[0]");
+            Assert.StartsWith("screen ComicScreen", Run("wait 3"));
+            Run("hold ComicScreen 1");
+            Run("tap YesButton");
+            Assert.Contains("+ button BtnSelectAttack", Run("wait 3"));
+
+            Run("tap BtnSelectAttack");
+            Assert.Contains("+ die DiceWidgets5: ", Run("wait 5"));
+            Run("tap DiceWidgets4");
+            Assert.Contains("+ label DesiredValueText[4]: 6", Run("tap Value6"));
+            Run("tap GoButton");
+            Assert.Contains("+ hand _hand: ", Run("wait 2"));
+            Assert.StartsWith("screen BattleSummaryScreen", Run("wait 20"));
+            Run("tap OkButton");
+            Assert.Contains("+ label TitleLabel: A gift!", Run("wait 3"));
+            Assert.True(player.Cash > 0 && player.Experience > 0);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using RallaLia.DiceBreaker;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -29,5 +30,17 @@ internal static class TestGame
             Assert.True(i < 10, "Initialize did not end");
         }
         return GameManager.Instance;
+    }
+
+    /// <summary>
+    /// The game as the splash screen leaves it: the data started and the example's core scene
+    /// loaded, with every scene and prefab of the example registered.
+    /// </summary>
+    public static GameManager StartInCore()
+    {
+        GameManager gameManager = Start();
+        Example.Scenes.Register();
+        SceneManager.LoadScene("core", LoadSceneMode.Additive);
+        return gameManager;
     }
 }
