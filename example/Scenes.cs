@@ -101,6 +101,7 @@ namespace Example
             Filler.Prefabs["SlotPrefab"] = Prefab<BattleShopItemSlot>("BattleShopItemSlot");
             SceneManager.RegisterScene(typeof(BattleScreen).Name, Battle);
             Opponents.Register();
+            Bosses.Register();
         }
 
         /// <summary>

@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using RallaLia;
+using RallaLia.DiceBreaker.Encounter;
+using RallaLia.DiceBreaker.Visual;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The boss prefabs, "Opponents/&lt;boss&gt;", as blank placeholders: the behaviour and the
+    /// attack and defence phases on the root, the owner behaviour a part points back to, the
+    /// objects whose components the code looks up beside each other, and the prefabs the pools
+    /// copy. Filler gives the rest.
+    /// </summary>
+    public static class Bosses
+    {
+        public static void Register()
+        {
+            Boss("FatGuy", root =>
+            {
+                root.AddComponent<OpponentBehaviour>();
+                FatGuyAttack attack = root.AddComponent<FatGuyAttack>();
+                attack.SumoPrefab = Prefab("Sumo", typeof(Animator), typeof(Collider2D), typeof(SwipeSumo));
+                attack.ChibiDiceRangerAvatar = Chibi(root);
+                root.AddComponent<FatGuyDefense>();
+            });
+            Boss("MadScientist", root =>
+            {
+                MadScientistBehaviour behaviour = root.AddComponent<MadScientistBehaviour>();
+                behaviour.StandardAttack = root.AddComponent<OpponentAttack>();
+                MadScientistAttack attack = root.AddComponent<MadScientistAttack>();
+                behaviour.SpecialAttack = attack;
+                attack.Rocket = Filler.Child(root.transform, "Rocket", typeof(Collider2D), typeof(Rocket)).GetComponent<Rocket>();
+                attack.ChibiDiceRangerAvatar = Chibi(root);
+                root.AddComponent<OpponentDefense>();
+            });
+            Boss("MasterOfPuppets", root =>
+            {
+                root.AddComponent<OpponentBehaviour>();
+                MasterOfPuppetsAttack attack = root.AddComponent<MasterOfPuppetsAttack>();
+                attack.SkullPrefab1 = Prefab("Skull1", typeof(Animator), typeof(FlyingSkull));
+                attack.SkullPrefab2 = Prefab("Skull2", typeof(Animator), typeof(FlyingSkull));
+                attack.ChibiDiceRangerAvatar = Chibi(root);
+                MasterOfPuppetsDefense defense = root.AddComponent<MasterOfPuppetsDefense>();
+                defense.ProtectorTargetAvatar = Filler.Child(root.transform, "ProtectorTargetAvatar");
+                // The protector shows more wear below two thirds and below one third of its life.
+                defense.ProtectorDamageIndicators = new[] { 2f / 3f, 1f / 3f }.Select((level, i) => new DamageLevelIndicator
+                {
+                    MaxLifeLevel = level,
+                    Target = Filler.Child(defense.ProtectorTargetAvatar.transform, "ProtectorDamage" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>()
+                }).ToArray();
+            });
+            Boss("MegaLeader", root =>
+            {
+                MegaLeaderBehaviour behaviour = root.AddComponent<MegaLeaderBehaviour>();
+                behaviour.StandardAttack = root.AddComponent<OpponentAttack>();
+                MegaLeaderAttack attack = root.AddComponent<MegaLeaderAttack>();
+                behaviour.SpecialAttack = attack;
+                attack.BulletPrefab = Engine.CreatePrefab("Bullet", bullet =>
+                {
+                    bullet.AddComponent<FlyingBullet>().Bullet = Filler.Child(bullet.transform, "Bullet", typeof(Animator));
+                    Filler.Fill(bullet);
+                });
+                attack.ChibiDiceRangerAvatar = Chibi(root);
+                root.AddComponent<MegaLeaderDefense>().Wall = Filler.Child(root.transform, "Wall", typeof(Animator), typeof(LivingWall)).GetComponent<LivingWall>();
+            });
+            Boss("Tetrahedron", root =>
+            {
+                root.AddComponent<OpponentBehaviour>();
+                root.AddComponent<TetrahedronAttack>();
+                root.AddComponent<TetrahedronDefense>();
+            });
+            Boss("FakeDiceBreaker", root =>
+            {
+                OpponentBehaviour behaviour = root.AddComponent<OpponentBehaviour>();
+                FakeDiceBreakerAttack attack = root.AddComponent<FakeDiceBreakerAttack>();
+                attack.Fireballs = Filler.Child(root.transform, "Fireballs", typeof(FireballsAttack)).GetComponent<FireballsAttack>();
+                attack.Fireballs.PlayerFireballPrefab = Fireball("PlayerFireball", true);
+                attack.Fireballs.OpponentFireballPrefab = Fireball("OpponentFireball", false);
+                // The edges of the duel, where a fireball that gets through hits its target.
+                for (int i = 0; i < 2; i++)
+                {
+                    Filler.Child(attack.Fireballs.transform, "FireballKiller", typeof(Collider2D)).tag = "FireballKiller";
+                }
+                attack.MegaBlast = Filler.Child(root.transform, "MegaBlast", typeof(Animator), typeof(Collider2D), typeof(ShakeIt), typeof(MegaBlastAttack)).GetComponent<MegaBlastAttack>();
+                // Taps count from the end of the beam's intro on.
+                attack.MegaBlast.GetComponent<Collider2D>().enabled = false;
+                root.AddComponent<FakeDiceBreakerDefense>().FakeDiceBreakerBehaviour = behaviour;
+            });
+        }
+
+        private static void Boss(string name, Action<GameObject> build)
+        {
+            Resources.Register("Opponents/" + name, Engine.CreatePrefab(name, root =>
+            {
+                build(root);
+                Filler.Fill(root);
+            }));
+        }
+
+        private static GameObject Prefab(string name, params Type[] components)
+        {
+            return Engine.CreatePrefab(name, root =>
+            {
+                foreach (Type component in components)
+                {
+                    root.AddComponent(component);
+                }
+                Filler.Fill(root);
+            });
+        }
+
+        /// <summary>
+        /// A fireball flies through a trigger; its tag tells whose it is to the fireball it meets.
+        /// </summary>
+        private static GameObject Fireball(string tag, bool player)
+        {
+            GameObject prefab = Prefab(tag, typeof(Collider2D), typeof(Fireball));
+            prefab.tag = tag;
+            prefab.GetComponent<Collider2D>().isTrigger = true;
+            prefab.GetComponent<Fireball>().IsPlayerFireball = player;
+            return prefab;
+        }
+
+        /// <summary>
+        /// The player's chibi avatar that a boss attack shows in place of the player.
+        /// </summary>
+        private static GameObject Chibi(GameObject root)
+        {
+            return Filler.Child(root.transform, "ChibiDiceRangerAvatar", typeof(Animator));
+        }
+    }
+}
