@@ -1,4 +1,3 @@
-using System.Collections;
 using RallaLia.DiceBreaker.Core;
 
 namespace RallaLia.DiceBreaker.Encounter
@@ -8,37 +7,21 @@ namespace RallaLia.DiceBreaker.Encounter
     /// that share of the way toward 1 for the rest of the round, as the opponent's random draw
     /// does.
     /// </summary>
-    public class PlayerDefenseJudgmentClockState : JudgmentClockBaseState, IBattleState
+    public class PlayerDefenseJudgmentClockState : PlayerJudgmentClockState
     {
-        public IEnumerator ExecuteCoroutine()
+        protected override JudgmentClockData.TestType Type
         {
-            BattleManager battle = SingleSceneSingleton<BattleManager>.Instance;
-            JudgmentClockData testData = CreateJudgmentClockData(battle.DefenseTestSections, JudgmentClockData.TestType.Defens);
-            battle.PlayerStatusPowerups.Show();
-            battle.OpponentStatusPowerups.Show();
-            battle.PlayerStatusBar.Show();
-            battle.JudgmentClock.Show();
-            // initial transition, we want to uncover screen
-            Singleton<ScreenTransitionManager>.Instance.Uncover();
-            while (Singleton<ScreenTransitionManager>.Instance.Phase != TransitionPhase.Uncovered)
-            {
-                yield return null;
-            }
-            // Started only on a visible screen, as the hand starts turning at once.
-            battle.JudgmentClock.PerformTest(testData);
-            while (!testData.TestDone)
-            {
-                yield return null;
-            }
+            get { return JudgmentClockData.TestType.Defens; }
+        }
+
+        protected override HitSectionData[] GetSections(BattleManager battle)
+        {
+            return battle.DefenseTestSections;
+        }
+
+        protected override void OnTestDone(BattleManager battle, JudgmentClockData testData)
+        {
             battle.PlayerTurnData.Statistics.DefenseChance += (1f - battle.PlayerTurnData.Statistics.DefenseChance) * testData.Result;
-            // transition
-            Singleton<ScreenTransitionManager>.Instance.Cover();
-            while (Singleton<ScreenTransitionManager>.Instance.Phase != TransitionPhase.Covered)
-            {
-                yield return null;
-            }
-            battle.JudgmentClock.Hide();
-            battle.PlayerStatusBar.Hide();
         }
     }
 }
