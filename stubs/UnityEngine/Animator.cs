@@ -8,12 +8,9 @@ namespace UnityEngine
     {
         internal int hash;
         internal float time;
-        internal float stateLength;
 
         public int shortNameHash { get { return hash; } }
-        public int fullPathHash { get { return hash; } }
         public float normalizedTime { get { return time; } }
-        public float length { get { return stateLength; } }
 
         public bool IsName(string name)
         {
@@ -23,12 +20,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        /// <summary>Seconds a state plays before it reads as ended, unless SetStateLength gave it its own.</summary>
+        /// <summary>Seconds a state plays before it reads as ended.</summary>
         public static float DefaultStateLength = 0.25f;
 
         // Set by the host; shared with the copies, like the clips of a controller.
-        Dictionary<int, float> _lengths = new Dictionary<int, float>();
-        Dictionary<int, List<Action>> _endActions = new Dictionary<int, List<Action>>();
         Dictionary<int, List<string>> _endMessages = new Dictionary<int, List<string>>();
         Dictionary<int, int> _transitions = new Dictionary<int, int>();
 
@@ -53,22 +48,6 @@ namespace UnityEngine
         public bool isInitialized
         {
             get { return isActiveAndEnabled && gameObjectRef.IsLive; }
-        }
-
-        /// <summary>Host: gives the state with this hash its own length in seconds.</summary>
-        public void SetStateLength(int stateHash, float seconds)
-        {
-            _lengths[stateHash] = seconds;
-        }
-
-        /// <summary>Host: runs action when the state with this hash reaches its end (once per play).</summary>
-        public void AddStateEndEvent(int stateHash, Action action)
-        {
-            if (!_endActions.ContainsKey(stateHash))
-            {
-                _endActions[stateHash] = new List<Action>();
-            }
-            _endActions[stateHash].Add(action);
         }
 
         /// <summary>Host: an animation event; calls the named method on this object's components when the state ends. Survives Instantiate.</summary>
@@ -98,29 +77,15 @@ namespace UnityEngine
             _endReported = _time >= 1f;
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(StringToHash(stateName), layer, normalizedTime);
-        }
-
         /// <summary>Plays the state that has the trigger's hash from its beginning.</summary>
         public void SetTrigger(int id)
         {
             Play(id, -1, 0f);
         }
 
-        public void SetTrigger(string name)
-        {
-            SetTrigger(StringToHash(name));
-        }
-
-        public void ResetTrigger(int id)
-        {
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { hash = _state, time = _time, stateLength = LengthOf(_state) };
+            return new AnimatorStateInfo { hash = _state, time = _time };
         }
 
         /// <summary>There are no transitions: the next state is always none (hash 0).</summary>
@@ -138,19 +103,9 @@ namespace UnityEngine
         }
 
         public void SetFloat(int id, float value) { _floats[id] = value; }
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public float GetFloat(int id) { float v; return _floats.TryGetValue(id, out v) ? v : 0f; }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public void SetBool(int id, bool value) { _bools[id] = value; }
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public bool GetBool(int id) { bool v; return _bools.TryGetValue(id, out v) && v; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-
-        float LengthOf(int hash)
-        {
-            float length;
-            return _lengths.TryGetValue(hash, out length) ? length : DefaultStateLength;
-        }
 
         /// <summary>Called by Engine.Step after the coroutines: advances the state and fires its end events once it ends.</summary>
         internal void Tick(float deltaTime)
@@ -159,27 +114,12 @@ namespace UnityEngine
             {
                 return;
             }
-            float length = LengthOf(_state);
+            float length = DefaultStateLength;
             _time += length > 0f ? deltaTime / length : 1f;
             if (_time >= 1f)
             {
                 _endReported = true;
                 int state = _state;
-                List<Action> actions;
-                if (_endActions.TryGetValue(state, out actions))
-                {
-                    foreach (Action a in actions.ToArray())
-                    {
-                        try
-                        {
-                            a();
-                        }
-                        catch (Exception e)
-                        {
-                            Engine.Report(e);
-                        }
-                    }
-                }
                 List<string> messages;
                 if (_endMessages.TryGetValue(state, out messages))
                 {

@@ -7,18 +7,11 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        LinuxPlayer = 13,
-        Android = 11,
-    }
-
     public static class Application
     {
         static string _dataPath;
 
         public static string version = "1.0";
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 
         public static bool isQuitRequested { get; private set; }
 
@@ -132,25 +125,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             StringBuilder sb = new StringBuilder();
@@ -172,11 +146,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.Error.WriteLine(message);
-        }
-
         public static void LogWarning(object message)
         {
             Console.Error.WriteLine("Warning: " + message);

@@ -6,12 +6,10 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Texture2D texture;
     }
 
     public class AudioClip : Object
     {
-        public float length;
     }
 
     public class TextAsset : Object
@@ -41,11 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return (byte[])_bytes.Clone(); }
-        }
-
         public override string ToString()
         {
             return text;
@@ -58,13 +51,8 @@ namespace UnityEngine
         static readonly byte[] BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
-        public readonly int width;
-        public readonly int height;
-
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
 
         /// <summary>Nothing is drawn, so the image is a blank 1x1 PNG.</summary>

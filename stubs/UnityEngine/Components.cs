@@ -7,16 +7,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        [NonSerialized] MaterialPropertyBlock _block;
+
+        MaterialPropertyBlock _properties;
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
-            _block = properties;
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.CopyFrom(_block);
+            _properties = properties;
         }
     }
 
@@ -80,7 +76,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
@@ -90,10 +85,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         [NonSerialized] bool _playing;
 
         public bool isPlaying
@@ -107,11 +99,6 @@ namespace UnityEngine
         }
 
         public void Stop()
-        {
-            _playing = false;
-        }
-
-        public void Pause()
         {
             _playing = false;
         }
@@ -139,10 +126,6 @@ namespace UnityEngine
         {
             _playing = false;
         }
-
-        public void Clear()
-        {
-        }
     }
 
     public sealed class MaterialPropertyBlock
@@ -152,34 +135,6 @@ namespace UnityEngine
         public void SetFloat(int nameID, float value)
         {
             _floats[nameID] = value;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            SetFloat(Shader.PropertyToID(name), value);
-        }
-
-        public float GetFloat(int nameID)
-        {
-            float v;
-            return _floats.TryGetValue(nameID, out v) ? v : 0f;
-        }
-
-        public void Clear()
-        {
-            _floats.Clear();
-        }
-
-        internal void CopyFrom(MaterialPropertyBlock other)
-        {
-            _floats.Clear();
-            if (other != null)
-            {
-                foreach (KeyValuePair<int, float> p in other._floats)
-                {
-                    _floats[p.Key] = p.Value;
-                }
-            }
         }
     }
 

@@ -64,7 +64,6 @@ namespace UnityEngine
             Transform st = source.transformRef;
             GameObject copy = st is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
             copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.activeSelfFlag = source.activeSelfFlag;
             Transform ct = copy.transformRef;
             map[source] = copy;

@@ -20,9 +20,7 @@ namespace UnityEngine
             data.position = position;
             data.pressPosition = position;
             data.delta = Vector2.zero;
-            data.dragging = false;
             data.eligibleForClick = true;
-            data.clickCount = 0;
             data.pointerDrag = null;
             data.pointerCurrentRaycast = Raycast(target, position);
             data.pointerPressRaycast = data.pointerCurrentRaycast;
@@ -46,7 +44,6 @@ namespace UnityEngine
             GameObject click = HandlerOf<IPointerClickHandler>(data.pointerCurrentRaycast.gameObject);
             if (click != null && click == press && data.eligibleForClick)
             {
-                data.clickCount = 1;
                 Execute<IPointerClickHandler>(click, h => h.OnPointerClick(data));
             }
             data.eligibleForClick = false;
@@ -76,7 +73,6 @@ namespace UnityEngine
             PointerEventData data = PointerEventData.For(pointerId);
             GameObject drag = HandlerOf<IDragHandler>(data.pointerCurrentRaycast.gameObject);
             data.pointerDrag = drag;
-            data.dragging = true;
             data.eligibleForClick = false;
             Execute<IBeginDragHandler>(drag, h => h.OnBeginDrag(data));
             steps = Math.Max(1, steps);
@@ -97,7 +93,6 @@ namespace UnityEngine
             Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
             Execute<IDropHandler>(data.pointerCurrentRaycast.gameObject, h => h.OnDrop(data));
             Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
-            data.dragging = false;
             data.pointerPress = null;
             data.pointerDrag = null;
         }
@@ -107,7 +102,6 @@ namespace UnityEngine
         {
             RaycastResult result = new RaycastResult
             {
-                screenPosition = position,
                 worldPosition = Camera.main.ScreenToWorldPoint(position),
             };
             if (target != null && CanBeHit(target))

@@ -19,11 +19,6 @@ namespace UnityEngine
         internal bool isAsset;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, null)
         {
@@ -52,16 +47,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return transformRef; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
-        public Scene scene
-        {
-            get { return new Scene(transformRef.root.gameObject.sceneRef); }
         }
 
         public bool activeSelf

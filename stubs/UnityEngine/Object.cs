@@ -112,21 +112,6 @@ namespace UnityEngine
             Engine.Destroy(obj, false);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.Destroy(obj, true);
-        }
-
-        /// <summary>Moves a root object into a scene that LoadScene never unloads.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-            Transform t = Engine.TransformOf(target);
-            if (t != null)
-            {
-                UnityEngine.SceneManagement.SceneManager.MoveToDontDestroy(t.root.gameObject);
-            }
-        }
-
         /// <summary>The first live component (or GameObject) of this type on an active object of a loaded scene.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {

@@ -62,11 +62,6 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         /// <summary>Registered assets first, then the host's loaders, then a text file (path + .txt, .json, .bytes, or path itself).</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {

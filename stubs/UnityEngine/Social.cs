@@ -7,8 +7,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-
-        void Authenticate(Action<bool> callback);
     }
 
     sealed class LocalUser : ILocalUser
@@ -16,14 +14,6 @@ namespace UnityEngine.SocialPlatforms
         public bool authenticated
         {
             get { return false; }
-        }
-
-        public void Authenticate(Action<bool> callback)
-        {
-            if (callback != null)
-            {
-                callback(false);
-            }
         }
     }
 }

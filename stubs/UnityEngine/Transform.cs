@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World,
-        Self,
+        Self = 1,
     }
 
     public class Transform : Component, IEnumerable
@@ -41,12 +40,6 @@ namespace UnityEngine
             set { localScl = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return parentRef == null ? localPos : parentRef.TransformPoint(localPos); }
@@ -59,20 +52,10 @@ namespace UnityEngine
             set { localRot = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentRef == null ? localScl : Vector3.Scale(parentRef.lossyScale, localScl); }
         }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -113,11 +96,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         /// <summary>Moves this object under parent (null: to the root of its scene), as the last child.</summary>
@@ -163,11 +141,6 @@ namespace UnityEngine
             Engine.SyncTree(gameObjectRef);
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentRef == null ? 0 : parentRef.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentRef != null)
@@ -175,11 +148,6 @@ namespace UnityEngine
                 parentRef.children.Remove(this);
                 parentRef.children.Insert(Mathf.Clamp(index, 0, parentRef.children.Count), this);
             }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()
@@ -228,11 +196,6 @@ namespace UnityEngine
             Translate(new Vector3(x, y, z), Space.Self);
         }
 
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.Self ? rotation * translation : translation;
@@ -265,11 +228,6 @@ namespace UnityEngine
             }
         }
 
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return new List<Transform>(children).GetEnumerator();
@@ -290,18 +248,6 @@ namespace UnityEngine
                 rectValue = value;
                 hasRect = true;
             }
-        }
-
-        public Vector2 sizeDelta
-        {
-            get { return rect.size; }
-            set { rect = new Rect(-value.x / 2f, -value.y / 2f, value.x, value.y); }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPos; }
-            set { localPos = new Vector3(value.x, value.y, localPos.z); }
         }
     }
 }

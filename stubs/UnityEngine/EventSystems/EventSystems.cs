@@ -46,12 +46,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public Vector3 worldPosition;
-        public Vector2 screenPosition;
-
-        public bool isValid
-        {
-            get { return gameObject != null; }
-        }
     }
 
     public class PointerEventData
@@ -59,8 +53,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2,
         }
 
         static readonly Dictionary<int, PointerEventData> pointers = new Dictionary<int, PointerEventData>();
@@ -70,19 +62,11 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition;
         public Vector2 delta;
         public InputButton button;
-        public int clickCount;
-        public bool dragging;
         public bool eligibleForClick;
-        public bool used;
         public GameObject pointerPress;
         public GameObject pointerDrag;
         public RaycastResult pointerCurrentRaycast;
         public RaycastResult pointerPressRaycast;
-
-        public void Use()
-        {
-            used = true;
-        }
 
         /// <summary>The data of one pointer, kept from its press to its release, as the event system does.</summary>
         internal static PointerEventData For(int pointerId)
@@ -93,7 +77,6 @@ namespace UnityEngine.EventSystems
                 data = new PointerEventData { pointerId = pointerId };
                 pointers[pointerId] = data;
             }
-            data.used = false;
             return data;
         }
 

@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             _calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _calls.Remove(call);
-        }
-
         public void RemoveAllListeners()
         {
             _calls.Clear();
@@ -47,16 +42,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             _calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _calls.Clear();
         }
 
         public void Invoke(T0 arg0)

@@ -35,16 +35,6 @@ namespace UnityEngine.SceneManagement
             get { return _data == null ? null : _data.name; }
         }
 
-        public bool isLoaded
-        {
-            get { return _data != null && _data.loaded; }
-        }
-
-        public bool IsValid()
-        {
-            return _data != null;
-        }
-
         /// <summary>The scene's root objects in creation order.</summary>
         public GameObject[] GetRootGameObjects()
         {
@@ -59,8 +49,6 @@ namespace UnityEngine.SceneManagement
             return roots.ToArray();
         }
 
-        public static bool operator ==(Scene a, Scene b) { return a._data == b._data; }
-        public static bool operator !=(Scene a, Scene b) { return a._data != b._data; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other)._data == _data; }
         public override int GetHashCode() { return _data == null ? 0 : _data.GetHashCode(); }
     }
@@ -190,17 +178,6 @@ namespace UnityEngine.SceneManagement
                 scenes.Add(_active);
             }
             return _active;
-        }
-
-        internal static void MoveToDontDestroy(GameObject root)
-        {
-            SceneData keep = scenes.Find(s => s.name == DontDestroyName);
-            if (keep == null)
-            {
-                keep = new SceneData(DontDestroyName);
-                scenes.Add(keep);
-            }
-            root.sceneRef = keep;
         }
 
         internal static void Reset()

@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         Color _color = Color.white;
-        public bool raycastTarget = true;
 
         public virtual Color color
         {
@@ -18,13 +17,11 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Text : MaskableGraphic
     {
         string _text = "";
-        public int fontSize = 14;
 
         public virtual string text
         {
@@ -35,18 +32,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled,
-        }
-
         float _fillAmount = 1f;
         public Sprite sprite;
-        public Type type;
-        public bool preserveAspect;
 
         /// <summary>Clamped to [0, 1].</summary>
         public float fillAmount
@@ -58,6 +45,5 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture2D texture;
     }
 }

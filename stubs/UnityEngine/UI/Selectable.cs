@@ -113,17 +113,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public float normalizedValue
-        {
-            get { return _max != _min ? (_value - _min) / (_max - _min) : 0f; }
-            set { this.value = Mathf.Lerp(_min, _max, value); }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
         void Set(float input, bool notify)
         {
             float v = Mathf.Clamp(input, Mathf.Min(_min, _max), Mathf.Max(_min, _max));
@@ -166,11 +155,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
         void Set(bool value, bool notify)
         {
             if (_isOn == value)
@@ -204,11 +188,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
-
-            public OptionData()
-            {
-            }
 
             public OptionData(string text)
             {
@@ -231,11 +210,6 @@ namespace UnityEngine.UI
         {
             get { return _value; }
             set { Set(value, true); }
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
         }
 
         void Set(int input, bool notify)
