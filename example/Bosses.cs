@@ -23,7 +23,12 @@ namespace Example
                 FatGuyAttack attack = root.AddComponent<FatGuyAttack>();
                 attack.SumoPrefab = Prefab("Sumo", typeof(Animator), typeof(Collider2D), typeof(SwipeSumo));
                 attack.ChibiDiceRangerAvatar = Chibi(root);
-                root.AddComponent<FatGuyDefense>();
+                FatGuyDefense defense = root.AddComponent<FatGuyDefense>();
+                Filler.Fill(root);
+                // The car is the protector's, shown in the defence only.
+                defense.FreshCar.transform.SetParent(defense.ProtectorTargetAvatar.transform, false);
+                defense.DamagedCar.transform.SetParent(defense.ProtectorTargetAvatar.transform, false);
+                defense.ProtectorTargetAvatar.SetActive(false);
             });
             Boss("MadScientist", root =>
             {
@@ -41,6 +46,9 @@ namespace Example
                 MasterOfPuppetsAttack attack = root.AddComponent<MasterOfPuppetsAttack>();
                 attack.SkullPrefab1 = Prefab("Skull1", typeof(Animator), typeof(FlyingSkull));
                 attack.SkullPrefab2 = Prefab("Skull2", typeof(Animator), typeof(FlyingSkull));
+                // A skull shows its hit sprite only once tapped.
+                attack.SkullPrefab1.GetComponent<FlyingSkull>().SecondSprite.SetActive(false);
+                attack.SkullPrefab2.GetComponent<FlyingSkull>().SecondSprite.SetActive(false);
                 attack.ChibiDiceRangerAvatar = Chibi(root);
                 MasterOfPuppetsDefense defense = root.AddComponent<MasterOfPuppetsDefense>();
                 defense.ProtectorTargetAvatar = Filler.Child(root.transform, "ProtectorTargetAvatar");
@@ -50,6 +58,7 @@ namespace Example
                     MaxLifeLevel = level,
                     Target = Filler.Child(defense.ProtectorTargetAvatar.transform, "ProtectorDamage" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>()
                 }).ToArray();
+                defense.ProtectorTargetAvatar.SetActive(false);
             });
             Boss("MegaLeader", root =>
             {
@@ -86,7 +95,13 @@ namespace Example
                 attack.MegaBlast = Filler.Child(root.transform, "MegaBlast", typeof(Animator), typeof(Collider2D), typeof(ShakeIt), typeof(MegaBlastAttack)).GetComponent<MegaBlastAttack>();
                 // Taps count from the end of the beam's intro on.
                 attack.MegaBlast.GetComponent<Collider2D>().enabled = false;
-                root.AddComponent<FakeDiceBreakerDefense>().FakeDiceBreakerBehaviour = behaviour;
+                FakeDiceBreakerDefense defense = root.AddComponent<FakeDiceBreakerDefense>();
+                defense.FakeDiceBreakerBehaviour = behaviour;
+                Filler.Fill(root);
+                // The mummy wraps the boss in the defence only; the ammo count is named apart from
+                // the hit counter's Label.
+                defense.Mummy.SetActive(false);
+                attack.Fireballs.Ammo.Label.name = "AmmoLabel";
             });
         }
 
@@ -96,6 +111,7 @@ namespace Example
             {
                 build(root);
                 Filler.Fill(root);
+                root.GetComponent<OpponentBehaviour>().EnergyAura.SetActive(false);
             }));
         }
 

@@ -15,7 +15,11 @@ namespace Example
     public static class Program
     {
         public const float FRAME = 1f / 30f;
-        private const string HELP = "commands: wait <seconds> | tap <name> | hold <name> <seconds> | drag <name> <target name> | set <name> <value> | escape | print | quit";
+        /// <summary>
+        /// A swipe by an offset lasts this many frames, so it has a speed.
+        /// </summary>
+        private const int SWIPE_FRAMES = 6;
+        private const string HELP = "commands: wait <seconds> | tap <name> | hold <name> <seconds> | drag <name> <target name> | drag <name> <dx> <dy> | set <name> <value> | escape | print | quit";
 
         public static int Main()
         {
@@ -122,6 +126,14 @@ namespace Example
                         return "no object " + words[2] + " on screen";
                     }
                     Engine.Drag(target, Place(target), Place(drop), drop);
+                    break;
+                case "drag 4":
+                    float dx, dy;
+                    if (!float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                    {
+                        return HELP;
+                    }
+                    Engine.Drag(target, Place(target), Place(target) + new Vector2(dx, dy), null, 0, SWIPE_FRAMES, SWIPE_FRAMES * FRAME);
                     break;
                 case "set 3":
                     if (!Set(target, words[2]))

@@ -15,10 +15,11 @@ namespace Example
     /// <summary>
     /// What the player would see, one line per thing: the screen, the active labels with their
     /// text, the buttons and other controls, the pictures shown, the dice, the carousels' selection,
-    /// the judgment clock's hand and sections, the hit targets that take taps, and the marks (a
-    /// lock, a glow, a powerup, a shield). What an animation has hidden is left out. An object is
-    /// named as in the scene, "(Clone)" left out, with [n] (0-based, in scene order) when several
-    /// share the name; commands address objects the same way.
+    /// the judgment clock's hand and sections, the targets that take taps or swipes (a rocket with
+    /// how far it has come, the beams with where they meet), and the marks (a lock, a glow, a
+    /// powerup, a shield, a boss's digit or wear). What an animation has hidden is left out. An
+    /// object is named as in the scene, "(Clone)" left out, with [n] (0-based, in scene order) when
+    /// several share the name; commands address objects the same way.
     /// </summary>
     public class View
     {
@@ -89,9 +90,22 @@ namespace Example
                     {
                         view.Add(c, "mark " + Name(go.transform.parent.gameObject) + "/" + Name(go));
                     }
-                    else if (c is HitTarget && ((HitTarget)c).IsEnabled)
+                    else if (c is HitTarget && ((HitTarget)c).IsEnabled || c is ProxyHitTarget || c is FireballsAttack || c is SwipeSumo && go.GetComponent<Collider2D>().enabled)
                     {
                         view.Add(c, "target " + name);
+                    }
+                    else if (c is Rocket && go.GetComponent<Collider2D>().enabled)
+                    {
+                        Rocket rocket = (Rocket)c;
+                        view.Add(c, "target " + name + ": " + (100f * Mathf.InverseLerp(rocket.RocketShakeStartIntensity, rocket.RocketShakeEndIntensity, rocket.RocketShaker.Intensity)).ToString("0") + "% of the way");
+                    }
+                    else if (c is MegaBlastAttack && go.GetComponent<Collider2D>().enabled)
+                    {
+                        view.Add(c, "target " + name + ": beams meet at " + go.GetComponent<Animator>().GetFloat("Blend").ToString("0.00"));
+                    }
+                    else if (c is MeshRenderer && ((MeshRenderer)c).enabled && !go.GetComponent<ClockSection>())
+                    {
+                        view.Add(c, "mark " + name);
                     }
                     else if (c is ItemsCarusel && ((ItemsCarusel)c).SelectedItem)
                     {

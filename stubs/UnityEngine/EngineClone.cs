@@ -16,8 +16,9 @@ namespace UnityEngine
         /// component is returned). Every instance field of every component is copied, public or private,
         /// inherited ones included, except [NonSerialized] ones (which keep the value the constructor
         /// gave them, as in Unity) and UnityEvents (runtime listeners are not copied, as in Unity). A
-        /// reference to an object inside the copied hierarchy points at its copy; arrays and lists
-        /// are copied element by element with the same remapping; other references are shared.
+        /// reference to an object inside the copied hierarchy points at its copy; arrays, lists and
+        /// instances of [Serializable] classes are copied element by element (field by field) with
+        /// the same remapping; other references are shared.
         /// Awake/OnEnable of the copies run, in creation order, once the whole copy exists.
         /// </summary>
         internal static Object Clone(Object original, Transform parent)
@@ -151,6 +152,20 @@ namespace UnityEngine
                 foreach (object item in (IList)value)
                 {
                     copy.Add(CopyValue(item, map));
+                }
+                return copy;
+            }
+            // An instance of a [Serializable] class (not one of the runtime's own) is serialized by
+            // value, as in Unity: copied field by field with the same remapping.
+            if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false) && value.GetType().Assembly != typeof(object).Assembly)
+            {
+                object copy = Activator.CreateInstance(value.GetType());
+                foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
+                    {
+                        f.SetValue(copy, CopyValue(f.GetValue(value), map));
+                    }
                 }
                 return copy;
             }

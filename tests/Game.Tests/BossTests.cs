@@ -160,6 +160,8 @@ public class BossTests : IDisposable
     public void MasterOfPuppets_TheProtectorWearsDownUnderTheHitsUntilItsLifeIsGone_ThenTheMasterIsOpen()
     {
         var defense = Fight("MasterOfPuppets").GetComponent<MasterOfPuppetsDefense>();
+        // The wear shown is the boss's own, not the prefab's.
+        Assert.Same(defense.ProtectorTargetAvatar.transform, defense.ProtectorDamageIndicators[0].Target.transform.parent);
         RunUntil(() => defense.ProtectorHitTarget.IsEnabled);
         float life = OpponentLife, damage = _battle.PlayerTurnData.Statistics.Damage;
         float protector = GameManager.Instance.GetMasterOfPuppetsDefense_ProtectorHits(DificultyLevel.Easy);
