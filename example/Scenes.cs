@@ -97,7 +97,7 @@ namespace Example
                 element.StatusFail.sprite = new Sprite() { name = "fail" };
                 element.StatusNew.sprite = new Sprite() { name = "new" };
             });
-            Screen<BattleSelectionScreen>(false);
+            Screen<BattleSelectionScreen>(true);
             Filler.Prefabs["SlotPrefab"] = Prefab<BattleShopItemSlot>("BattleShopItemSlot");
             SceneManager.RegisterScene(typeof(BattleScreen).Name, Battle);
             Opponents.Register();

@@ -14,9 +14,26 @@ namespace RallaLia.DiceBreaker.Screens
         public GameObject BattleElementPrefab;
         public Transform BattlesContainer;
 
+        private NavigationBar _navigationBar;
         private BattleSelectionScreenContext _context;
 
         public override bool AddMeToNavigationHistory { get { return true; } }
+
+        public void Awake()
+        {
+            _navigationBar = FindObjectOfType<NavigationBar>();
+            if (_navigationBar)
+            {
+                _navigationBar.ShowBoxesButton.gameObject.SetActive(false);
+                _navigationBar.ShowFusionButton.gameObject.SetActive(false);
+
+                _navigationBar.ShowPlayerProfileButton.gameObject.SetActive(true);
+                _navigationBar.ShowSettingsButton.gameObject.SetActive(true);
+                _navigationBar.ShowShopButton.gameObject.SetActive(true);
+
+                _navigationBar.GoBackButton.gameObject.SetActive(true);
+            }
+        }
 
         public override void OnNavigateTo(object context)
         {
