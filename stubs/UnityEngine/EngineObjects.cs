@@ -268,7 +268,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, bool immediate)
+        internal static void Destroy(Object obj)
         {
             if (obj == null)
             {
@@ -277,11 +277,6 @@ namespace UnityEngine
             if (obj is Transform)
             {
                 Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
-            if (immediate)
-            {
-                DestroyNow(obj);
                 return;
             }
             GameObject go = obj as GameObject;

@@ -109,7 +109,7 @@ namespace UnityEngine
         /// <summary>Destroys the object at the end of the current frame (children go with a GameObject).</summary>
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj, false);
+            Engine.Destroy(obj);
         }
 
         /// <summary>The first live component (or GameObject) of this type on an active object of a loaded scene.</summary>

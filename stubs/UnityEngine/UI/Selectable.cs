@@ -92,7 +92,7 @@ namespace UnityEngine.UI
             set
             {
                 _min = value;
-                Set(_value, true);
+                Set(_value);
             }
         }
 
@@ -102,7 +102,7 @@ namespace UnityEngine.UI
             set
             {
                 _max = value;
-                Set(_value, true);
+                Set(_value);
             }
         }
 
@@ -110,10 +110,10 @@ namespace UnityEngine.UI
         public float value
         {
             get { return _value; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        void Set(float input, bool notify)
+        void Set(float input)
         {
             float v = Mathf.Clamp(input, Mathf.Min(_min, _max), Mathf.Max(_min, _max));
             if (wholeNumbers)
@@ -125,10 +125,7 @@ namespace UnityEngine.UI
                 return;
             }
             _value = v;
-            if (notify)
-            {
-                _onValueChanged.Invoke(v);
-            }
+            _onValueChanged.Invoke(v);
         }
     }
 
@@ -152,18 +149,13 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return _isOn; }
-            set { Set(value, true); }
-        }
-
-        void Set(bool value, bool notify)
-        {
-            if (_isOn == value)
+            set
             {
-                return;
-            }
-            _isOn = value;
-            if (notify)
-            {
+                if (_isOn == value)
+                {
+                    return;
+                }
+                _isOn = value;
                 _onValueChanged.Invoke(value);
             }
         }
@@ -209,19 +201,14 @@ namespace UnityEngine.UI
         public int value
         {
             get { return _value; }
-            set { Set(value, true); }
-        }
-
-        void Set(int input, bool notify)
-        {
-            int v = options.Count > 0 ? Mathf.Clamp(input, 0, options.Count - 1) : input;
-            if (v == _value)
+            set
             {
-                return;
-            }
-            _value = v;
-            if (notify)
-            {
+                int v = options.Count > 0 ? Mathf.Clamp(value, 0, options.Count - 1) : value;
+                if (v == _value)
+                {
+                    return;
+                }
+                _value = v;
                 _onValueChanged.Invoke(v);
             }
         }
