@@ -254,9 +254,9 @@ namespace RallaLia.DiceBreaker.Core
                 }
                 return lastOpponent;
             }
-            // Null when every opponent but the last is beaten, and also when OpponentsOrder holds
-            // a single entry.
-            return null;
+            // Every opponent before the last is beaten: the last one, or null once it is beaten too.
+            _opponentsStatus.TryGetValue(lastOpponent, out status);
+            return status ? null : lastOpponent;
         }
 
         public void RestartCurrentGame(System.Action callback)

@@ -147,6 +147,7 @@ using RallaLia.DiceBreaker.Visual;
             if (GameManager.Instance.Variables.GetBool("show_intro", true))
             {
                 GameManager.Instance.Variables.SetBool("show_intro", false);
+                GameManager.Instance.SaveGame();
                 ScreensManager.Instance.NavigateTo(typeof(ComicScreen), new CutsceneContext() { CutsceneId = "comic_0" });
                 return;
             }

@@ -265,6 +265,17 @@ public class CoreDataTests : IDisposable
         }
         levels = gameManager.GetDificultyLevels().EpisodesOnLevel;
         Assert.Equal(new[] { (true, false), (true, true), (false, false) }, levels.Select(l => (l.IsAvailable, l.IsNext)));
+
+        // All but the last beaten: the last is next, until it is beaten too.
+        Battle[] all = EnumerateBattles(gameManager).ToArray();
+        foreach (Battle battle in all.Take(all.Length - 1))
+        {
+            gameManager.UpdateProgressAndSave(battle, BattleStatus.Done);
+        }
+        Assert.Equal(new[] { false, false, true }, gameManager.GetDificultyLevels().EpisodesOnLevel.Select(l => l.IsNext));
+        Assert.True(gameManager.GetEpisodes(DificultyLevel.Hard).Last().IsNext);
+        gameManager.UpdateProgressAndSave(all.Last(), BattleStatus.Done);
+        Assert.DoesNotContain(gameManager.GetDificultyLevels().EpisodesOnLevel, l => l.IsNext);
     }
 
     [Fact]

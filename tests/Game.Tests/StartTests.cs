@@ -60,6 +60,10 @@ namespace Game.Tests
         public void FirstLaunchPlaysTheIntroAndAsksAboutAutoAttackOnceAndTheProgressStays()
         {
             Launch();
+            // Started again after the intro alone: the main menu at once.
+            Engine.Reset();
+            Program.Start();
+            Assert.StartsWith("screen MainMenuScreen", Run("wait 3"));
             string question = Run("tap StartButton");
             Assert.Contains("label TitleLabel: Auto attack", question);
             Assert.Contains("+ button NoButton", question);
