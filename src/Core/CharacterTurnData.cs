@@ -186,14 +186,13 @@ namespace RallaLia.DiceBreaker.Core
 
 
     /// <summary>
-    /// Refused (false) while the side has a modifier of the same kind or one that blocks it. A
-    /// new modifier ends the ones it blocks, and its effect on the statistics starts at once.
+    /// Refused (false) while the side has a modifier of the same kind or one that blocks it. The
+    /// effect of a new modifier on the statistics starts at once.
     /// </summary>
     public bool AddModifire(Modifire modifire)
     {
       if (Modifires.Exists(m => m.GetType() == modifire.GetType() || m.Blocks(modifire))) return false;
 
-      Modifires.RemoveAll(modifire.Blocks);
       Modifires.Add(modifire);
       modifire.ApplyOnStatistics(Statistics);
       SMS.SendMessage(MessageType.ModifiresListChanged);

@@ -1,8 +1,8 @@
 namespace RallaLia.DiceBreaker.Core
 {
   /// <summary>
-  /// Keeps poison off its side (and ends a poison already there) for the rounds of its level;
-  /// meanwhile the side can use no potion, shield or special attack.
+  /// Keeps a new poison off its side for the rounds of its level; meanwhile the side can use no
+  /// potion, shield or special attack.
   /// </summary>
   public class HarmonizerModifire : Modifire
   {

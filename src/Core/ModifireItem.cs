@@ -31,7 +31,11 @@ namespace RallaLia.DiceBreaker.Core
     {
       DecrementDiamodsNumber(self);
       self.OnBuyItem(_type);
-      (_onOther ? other : self).AddModifireAndApply(_createModifire(GetLevel(self)));
+      T modifire = _createModifire(GetLevel(self));
+      // Shopping is the buyer's whole round, so what it buys there first counts down at the end
+      // of the round after it.
+      if (self.Action == BattleAction.Shop) modifire.Duration++;
+      (_onOther ? other : self).AddModifireAndApply(modifire);
       if (callback != null) callback.Invoke();
     }
 

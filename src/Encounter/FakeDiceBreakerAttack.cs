@@ -7,7 +7,7 @@ namespace RallaLia.DiceBreaker.Encounter
 	/// The attack phase of the boss whose defence is FakeDiceBreakerDefense: each attack plays,
 	/// picked with even odds, the fireball duel or the beam struggle in place of the standard hits.
 	/// A fireball that gets through hits its side; the beam's loser takes a super critical, which
-	/// ends the phase.
+	/// ends the phase. A boss knocked out in the duel ends it with its KO.
 	/// </summary>
 	public class FakeDiceBreakerAttack : OpponentAttack
 	{
@@ -38,9 +38,16 @@ namespace RallaLia.DiceBreaker.Encounter
 			MegaBlast.Background.SetActive(false);
 		}
 
+		/// <summary>
+		/// The duel goes on while the boss stands.
+		/// </summary>
 		public override IEnumerator SimulateOpponentAttck()
 		{
-			return _fireballsPicked ? Fireballs.SimulateAttackCoroutine() : MegaBlast.SimulateAttackCoroutine();
+			IEnumerator duel = _fireballsPicked ? Fireballs.SimulateAttackCoroutine() : MegaBlast.SimulateAttackCoroutine();
+			while(_battle.OpponentTurnData.Life > 0f && duel.MoveNext())
+			{
+				yield return duel.Current;
+			}
 		}
 
 		private void OnBeamLost()
@@ -82,6 +89,35 @@ namespace RallaLia.DiceBreaker.Encounter
 				NormalAttackEffect(ref position, ref damage);
 				_battle.Summary.LogPlayerNormalHit();
 			}
+			if(_battle.OpponentTurnData.Life <= 0f && !_breakeTimer)
+			{
+				StartCoroutine(OpponentKnockOutCoroutine());
+			}
+		}
+
+		/// <summary>
+		/// The boss's KO, as the standard defence plays it; the timer waits for it, then the phase
+		/// ends.
+		/// </summary>
+		private IEnumerator OpponentKnockOutCoroutine()
+		{
+			_breakeTimer = true;
+			if(_fireballsPicked)
+			{
+				Fireballs.ReturnAllFireballs();
+			}
+			SingleSceneSingleton<BattleFxManager>.Instance.OnDeath();
+			Singleton<SoundManager>.Instance.PlaySFX(SingleSceneSingleton<BattleFxManager>.Instance.CLIP_KO);
+			_battle.OpponentBehaviour.PlayKnockOut();
+			yield return new WaitForSeconds(0.5f);
+			bool infoDone = false;
+			_battle.BattleInfo.ShowKO(() => infoDone = true);
+			while(!infoDone)
+			{
+				yield return null;
+			}
+			_breakeTimer = false;
+			_battle.Timer.Value = 0f;
 		}
 
 		/// <summary>

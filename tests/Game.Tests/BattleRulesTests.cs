@@ -95,6 +95,22 @@ public class BattleRulesTests : IDisposable
     }
 
     [Fact]
+    public void ABoostBoughtInAShopRound_LastsThroughTheRoundsAfterIt()
+    {
+        var player = Side(true, Die(ItemType.add_increase_damage, ItemLevel.Lv1));
+        player.Diamonds = 1;
+        player.Action = BattleAction.Shop;
+        new IncreaseDamageItem().OnBuy(player, Side(false), null);
+        int rounds = Game.GetIncreaseDamageModifireDuration(ItemLevel.Lv1);
+        Assert.Equal(1, rounds);
+        player.OnTurnEnd();
+        player.Action = BattleAction.Attack;
+        Assert.Equal(10f + Game.GetIncreaseDamageModifireValue(ItemLevel.Lv1), player.Statistics.Damage, 4);
+        player.OnTurnEnd();
+        Assert.Equal(10f, player.Statistics.Damage, 4);
+    }
+
+    [Fact]
     public void StatisticsModifires_LastTheirRoundsThenExpire()
     {
         const ItemLevel level = ItemLevel.Lv3;
@@ -171,7 +187,7 @@ public class BattleRulesTests : IDisposable
     }
 
     [Fact]
-    public void Poison_HurtsWhenBoughtAndEachRound_NeverStacks_HarmonizerCuresAndBlocksIt()
+    public void Poison_HurtsWhenBoughtAndEachRound_NeverStacks_HarmonizerBlocksANewOne()
     {
         var player = Side(true, Die(ItemType.enable_poisoning, ItemLevel.Lv2));
         var opponent = Side(false, Die(ItemType.add_harmonizer, ItemLevel.Lv1));
@@ -198,8 +214,9 @@ public class BattleRulesTests : IDisposable
         Assert.True(opponent.AddModifire(new PoisonModifire(ItemLevel.Lv1, true)));
         Assert.Equal(life, opponent.Life, 3);
         new HarmonizerItem().OnBuy(opponent, player, null);
-        Assert.True(opponent.HasModifireOfType<HarmonizerModifire>());
-        Assert.False(opponent.HasModifireOfType<PoisonModifire>());
+        Assert.True(opponent.HasModifireOfType<HarmonizerModifire>() && opponent.HasModifireOfType<PoisonModifire>());
+        opponent.OnTurnEnd();
+        Assert.Equal(life - 2f, opponent.Life, 3);
         Assert.False(opponent.AddModifire(new PoisonModifire(ItemLevel.Lv1, false)));
         Assert.False(poison.CanBuy(player, opponent));
     }

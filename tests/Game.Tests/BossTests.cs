@@ -291,4 +291,18 @@ public class BossTests : IDisposable
         RunUntil(() => !beam.enabled);
         Assert.Equal(player - 5f * _battle.OpponentTurnData.Statistics.Damage, PlayerLife, 3);
     }
+
+    [Fact]
+    public void FakeDiceBreaker_KnockedOutInItsOwnDuel_FallsWithAKOAndThePlayerWins()
+    {
+        OpponentBehaviour boss = Fight("FakeDiceBreaker");
+        Collider2D beam = boss.GetComponent<FakeDiceBreakerAttack>().MegaBlast.GetComponent<Collider2D>();
+        RunUntil(() => beam.enabled);
+        _battle.OpponentTurnData.Life = 1f;
+        RunUntil(() => !beam.enabled, () => Engine.PointerDown(beam.gameObject, Tap));
+        RunUntil(() => _battle.BattleInfo.KOSprite.enabled);
+        RunUntil(() => Object.FindObjectOfType<BattleSummaryScreen>() != null);
+        Assert.NotEqual(_battle.Summary.GetCash(false), _battle.Summary.GetCash(true));
+        Assert.Equal(_battle.Summary.GetCash(true).ToString(), Object.FindObjectOfType<BattleSummaryScreen>().CashLabel.text);
+    }
 }
