@@ -52,12 +52,7 @@ namespace Example
                 attack.ChibiDiceRangerAvatar = Chibi(root);
                 MasterOfPuppetsDefense defense = root.AddComponent<MasterOfPuppetsDefense>();
                 defense.ProtectorTargetAvatar = Filler.Child(root.transform, "ProtectorTargetAvatar");
-                // The protector shows more wear below two thirds and below one third of its life.
-                defense.ProtectorDamageIndicators = new[] { 2f / 3f, 1f / 3f }.Select((level, i) => new DamageLevelIndicator
-                {
-                    MaxLifeLevel = level,
-                    Target = Filler.Child(defense.ProtectorTargetAvatar.transform, "ProtectorDamage" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>()
-                }).ToArray();
+                defense.ProtectorDamageIndicators = Wear(defense.ProtectorTargetAvatar, "ProtectorDamage");
                 defense.ProtectorTargetAvatar.SetActive(false);
             });
             Boss("MegaLeader", root =>
@@ -87,10 +82,18 @@ namespace Example
                 attack.Fireballs = Filler.Child(root.transform, "Fireballs", typeof(FireballsAttack)).GetComponent<FireballsAttack>();
                 attack.Fireballs.PlayerFireballPrefab = Fireball("PlayerFireball", true);
                 attack.Fireballs.OpponentFireballPrefab = Fireball("OpponentFireball", false);
-                // The edges of the duel, where a fireball that gets through hits its target.
-                for (int i = 0; i < 2; i++)
+                // The player's shots fly up from the tap (the screen's centre) and the boss's down
+                // from a little to its sides, to the edges of the duel above and below, where a
+                // fireball that gets through hits its target.
+                float centre = Screen.width / 2f;
+                attack.Fireballs.MinPosition = new Vector3(centre - 1.5f, 7f, 0f);
+                attack.Fireballs.MaxPosition = new Vector3(centre + 1.5f, 7f, 0f);
+                foreach (float y in new[] { 9f, -9f })
                 {
-                    Filler.Child(attack.Fireballs.transform, "FireballKiller", typeof(Collider2D)).tag = "FireballKiller";
+                    GameObject edge = Filler.Child(attack.Fireballs.transform, "FireballKiller", typeof(BoxCollider2D));
+                    edge.tag = "FireballKiller";
+                    edge.transform.localPosition = new Vector3(centre, y, 0f);
+                    edge.GetComponent<BoxCollider2D>().size = new Vector2(20f, 1f);
                 }
                 attack.MegaBlast = Filler.Child(root.transform, "MegaBlast", typeof(Animator), typeof(Collider2D), typeof(ShakeIt), typeof(MegaBlastAttack)).GetComponent<MegaBlastAttack>();
                 // Taps count from the end of the beam's intro on.
@@ -111,8 +114,23 @@ namespace Example
             {
                 build(root);
                 Filler.Fill(root);
-                root.GetComponent<OpponentBehaviour>().EnergyAura.SetActive(false);
+                OpponentBehaviour behaviour = root.GetComponent<OpponentBehaviour>();
+                behaviour.EnergyAura.SetActive(false);
+                behaviour.DamageIndicators = Wear(behaviour.TargetAvatar, "OpponentWear");
             }));
+        }
+
+        /// <summary>
+        /// The wear an avatar shows below two thirds and below one third of its life, none at first.
+        /// </summary>
+        public static DamageLevelIndicator[] Wear(GameObject avatar, string name)
+        {
+            return new[] { 2f / 3f, 1f / 3f }.Select((level, i) =>
+            {
+                MeshRenderer mark = Filler.Child(avatar.transform, name + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+                mark.enabled = false;
+                return new DamageLevelIndicator { MaxLifeLevel = level, Target = mark };
+            }).ToArray();
         }
 
         private static GameObject Prefab(string name, params Type[] components)
@@ -128,11 +146,11 @@ namespace Example
         }
 
         /// <summary>
-        /// A fireball flies through a trigger; its tag tells whose it is to the fireball it meets.
+        /// A fireball is a trigger box; its tag tells whose it is to the fireball it meets.
         /// </summary>
         private static GameObject Fireball(string tag, bool player)
         {
-            GameObject prefab = Prefab(tag, typeof(Collider2D), typeof(Fireball));
+            GameObject prefab = Prefab(tag, typeof(BoxCollider2D), typeof(Fireball));
             prefab.tag = tag;
             prefab.GetComponent<Collider2D>().isTrigger = true;
             prefab.GetComponent<Fireball>().IsPlayerFireball = player;

@@ -6,7 +6,7 @@ namespace Example
     /// <summary>
     /// The standard opponent's prefab, served at its Resources path: its behaviour with the attack
     /// and defence parts it finds on its own object; Filler gives it the hit target, the shield
-    /// and the avatar.
+    /// and the avatar, which shows its wear.
     /// </summary>
     public static class Opponents
     {
@@ -18,7 +18,9 @@ namespace Example
                 root.AddComponent<OpponentAttack>();
                 root.AddComponent<OpponentDefense>();
                 Filler.Fill(root);
-                root.GetComponent<OpponentBehaviour>().EnergyAura.SetActive(false);
+                OpponentBehaviour behaviour = root.GetComponent<OpponentBehaviour>();
+                behaviour.EnergyAura.SetActive(false);
+                behaviour.DamageIndicators = Bosses.Wear(behaviour.TargetAvatar, "OpponentWear");
             }));
         }
     }

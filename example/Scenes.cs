@@ -108,8 +108,8 @@ namespace Example
         /// The battle scene: the screen, the battle manager with its widgets, the effects and the
         /// auto-attack manager. What Filler cannot know: the choice and activator widgets are
         /// buttons themselves, the dice come in rows of six and the values to pick in six buttons,
-        /// a banner per action, the player's own powerups panel, the shopkeeper in the shop, and
-        /// the pictures named after the levels, items and the knock-out they show.
+        /// a banner per action, the player's own powerups panel and wear, the shopkeeper in the
+        /// shop, and the pictures named after the levels, items and the knock-out they show.
         /// </summary>
         private static void Battle()
         {
@@ -161,6 +161,7 @@ namespace Example
             battle.BattleInfo.KOSprite.sprite = new Sprite() { name = "KO" };
             // The player's avatar shows only in its own phases, and its aura only while charging.
             battle.PlayerBehaviour.EnergyAura.SetActive(false);
+            battle.PlayerBehaviour.DamageIndicators = Bosses.Wear(battle.PlayerBehaviour.TargetAvatar, "PlayerWear");
             battle.PlayerBehaviour.gameObject.SetActive(false);
         }
 

@@ -17,7 +17,7 @@ namespace Example
     /// text, the buttons and other controls, the pictures shown, the dice, the carousels' selection,
     /// the judgment clock's hand and sections, the targets that take taps or swipes (a rocket with
     /// how far it has come, the beams with where they meet), and the marks (a lock, a glow, a
-    /// powerup, a shield, a boss's digit or wear). What an animation has hidden is left out. An
+    /// powerup, a shield, a level-up, a boss's digit, a fighter's wear). What an animation has hidden is left out. An
     /// object is named as in the scene, "(Clone)" left out, with [n] (0-based, in scene order) when
     /// several share the name; commands address objects the same way.
     /// </summary>
@@ -82,7 +82,7 @@ namespace Example
                         view.Add(c, "section " + name + ": " + Degrees(start) + "-" + Degrees(end) + ", bonus "
                             + (section.BonusAtEnd ? Degrees(end - section.BonusWidth) + "-" + Degrees(end) : Degrees(start) + "-" + Degrees(start + section.BonusWidth)));
                     }
-                    else if (c is ShieldEffect)
+                    else if (c is ShieldEffect || c is LevelUpEffect || c is Fireball)
                     {
                         view.Add(c, "mark " + name);
                     }

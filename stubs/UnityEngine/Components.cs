@@ -26,10 +26,18 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    /// <summary>No physics: an enabled collider only makes its object a target for pointer events.</summary>
+    /// <summary>
+    /// No physics but trigger contacts (Engine.RunTriggerContacts): an enabled collider makes its object a target for
+    /// pointer events, and a unit box around it.
+    /// </summary>
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = new Vector2(1f, 1f);
     }
 
     public class Camera : Behaviour

@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// What the host calls to do the engine's part: step frames, build prefab assets, deliver input,
-    /// and start clean. Each Step runs, in order: Start of newly enabled scripts, Update, the
-    /// coroutines whose wait is over (yield null, WaitForSeconds, finished requests), the Animators,
+    /// and start clean. Each Step runs, in order: Start of newly enabled scripts, Update, the trigger
+    /// contacts, the coroutines whose wait is over (yield null, WaitForSeconds, finished requests), the Animators,
     /// LateUpdate, the WaitForEndOfFrame coroutines, then the destroys asked for during the frame.
     /// </summary>
     public static partial class Engine
@@ -46,6 +46,7 @@ namespace UnityEngine
                 Resources.CompleteRequests();
                 RunStarts();
                 RunUpdates(false);
+                RunTriggerContacts();
                 Coroutine.ResumeAll(false);
                 foreach (Component c in components.ToArray())
                 {
@@ -115,6 +116,7 @@ namespace UnityEngine
             components.Clear();
             startQueue.Clear();
             destroyQueue.Clear();
+            touching.Clear();
             held = new List<Component>();
             nextId = 0;
             holdDepth = 0;

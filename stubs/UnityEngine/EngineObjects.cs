@@ -17,8 +17,8 @@ namespace UnityEngine
         static readonly Dictionary<Type, Callbacks> callbacks = new Dictionary<Type, Callbacks>();
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
-        /// <summary>The most derived parameterless instance method of that name, whatever its access, declared by game code.</summary>
-        static MethodInfo FindMethod(Type type, string name)
+        /// <summary>The most derived instance method of that name (parameterless, or taking those types), whatever its access, declared by game code.</summary>
+        static MethodInfo FindMethod(Type type, string name, params Type[] parameters)
         {
             KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
             MethodInfo found;
@@ -26,7 +26,7 @@ namespace UnityEngine
             {
                 for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly && found == null; t = t.BaseType)
                 {
-                    found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
                 }
                 methods[key] = found;
             }
@@ -53,7 +53,7 @@ namespace UnityEngine
             return cb;
         }
 
-        static object Call(Component c, MethodInfo m)
+        static object Call(Component c, MethodInfo m, params object[] args)
         {
             if (m == null)
             {
@@ -61,7 +61,7 @@ namespace UnityEngine
             }
             try
             {
-                return m.Invoke(c, null);
+                return m.Invoke(c, args);
             }
             catch (TargetInvocationException e)
             {

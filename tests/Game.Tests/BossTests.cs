@@ -251,30 +251,38 @@ public class BossTests : IDisposable
     }
 
     /// <summary>
-    /// The stand-in has no physics: the trigger contacts are called as the engine would call them.
+    /// The contacts come from the stand-in's frames, in the duel's layout of the example: the
+    /// player's shots fly up from the centre, the boss's fall a little to its sides.
     /// </summary>
     [Fact]
     public void FakeDiceBreaker_FireballsThatMeetCancel_AFireballThatGetsThroughHitsTheOtherSide()
     {
         FireballsAttack duel = Fight("FakeDiceBreaker").GetComponent<FakeDiceBreakerAttack>().Fireballs;
-        Collider2D edge = duel.transform.Find("FireballKiller").GetComponent<Collider2D>();
-        Func<bool, Fireball> fireball = player => Active<Fireball>(f => f.IsPlayerFireball == player).FirstOrDefault();
-        RunUntil(() => duel.gameObject.activeInHierarchy && duel.Ammo.Value > 0 && fireball(false) != null);
-        int ammo = duel.Ammo.Value;
+        Func<bool, Fireball[]> fireballs = player => Active<Fireball>(f => f.IsPlayerFireball == player);
+        // The boss's lowest fireball still to meet a shot, in line with it.
+        Func<Fireball> inLine = () => fireballs(false).Where(f => Mathf.Abs(f.transform.position.x - Tap.x) < 1f && f.transform.position.y > -6f)
+            .OrderBy(f => f.transform.position.y).FirstOrDefault();
+        RunUntil(() => duel.gameObject.activeInHierarchy && duel.Ammo.Value > 0 && inLine() != null);
+        Fireball theirs = inLine();
+        float opponent = OpponentLife;
         Engine.PointerDown(duel.gameObject, Tap);
-        Assert.Equal(ammo - 1, duel.Ammo.Value);
-        Fireball mine = fireball(true), theirs = fireball(false);
-        mine.OnTriggerEnter2D(theirs.GetComponent<Collider2D>());
-        theirs.OnTriggerEnter2D(mine.GetComponent<Collider2D>());
-        Assert.False(mine.gameObject.activeSelf || theirs.gameObject.activeSelf);
+        Fireball mine = fireballs(true).Single();
+        RunUntil(() => !mine.gameObject.activeSelf);
+        Assert.False(theirs.gameObject.activeSelf);
+        Assert.Equal(opponent, OpponentLife);
 
-        float player = PlayerLife, opponent = OpponentLife;
-        RunUntil(() => fireball(false) != null && duel.Ammo.Value > 0);
-        fireball(false).OnTriggerEnter2D(edge);
-        Engine.PointerDown(duel.gameObject, Tap);
-        fireball(true).OnTriggerEnter2D(edge);
-        Assert.Equal(player - _battle.OpponentTurnData.Statistics.Damage, PlayerLife, 3);
+        RunUntil(() => OpponentLife < opponent, () =>
+        {
+            if (duel.Ammo.Value > 0)
+            {
+                Engine.PointerDown(duel.gameObject, Tap);
+            }
+        });
         Assert.Equal(opponent - _battle.PlayerTurnData.Statistics.Damage, OpponentLife, 3);
+        float player = PlayerLife;
+        RunUntil(() => PlayerLife < player);
+        Assert.True(duel.gameObject.activeInHierarchy);
+        Assert.Equal(player - _battle.OpponentTurnData.Statistics.Damage, PlayerLife, 3);
     }
 
     [Fact]
