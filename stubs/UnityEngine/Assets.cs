@@ -38,11 +38,6 @@ namespace UnityEngine
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
         }
-
-        public override string ToString()
-        {
-            return text;
-        }
     }
 
     public class Texture2D : Object

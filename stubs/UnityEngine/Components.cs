@@ -86,7 +86,6 @@ namespace UnityEngine
     {
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public class AudioSource : Behaviour

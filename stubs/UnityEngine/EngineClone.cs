@@ -12,8 +12,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> copiedFields = new Dictionary<Type, FieldInfo[]>();
 
         /// <summary>
-        /// Copies the hierarchy of a GameObject (or of a component's GameObject; then the copy of that
-        /// component is returned). Every instance field of every component is copied, public or private,
+        /// Copies the hierarchy of a GameObject. Every instance field of every component is copied, public or private,
         /// inherited ones included, except [NonSerialized] ones (which keep the value the constructor
         /// gave them, as in Unity) and UnityEvents (runtime listeners are not copied, as in Unity). A
         /// reference to an object inside the copied hierarchy points at its copy; arrays, lists and
@@ -27,15 +26,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject;
-            if (source == null && original is Component)
-            {
-                source = ((Component)original).gameObjectRef;
-            }
-            if (source == null)
-            {
-                return original.ShallowCopy();
-            }
+            GameObject source = (GameObject)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy;
             Hold();
@@ -57,7 +48,7 @@ namespace UnityEngine
             {
                 Release();
             }
-            return original is GameObject ? copy : map[original];
+            return copy;
         }
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)

@@ -78,12 +78,7 @@ namespace UnityEngine
             return GetInstanceID();
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
-        /// <summary>Copies a GameObject hierarchy (or the GameObject of a component) as Unity does; see Engine for the rules.</summary>
+        /// <summary>Copies a GameObject hierarchy as Unity does; see Engine for the rules.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.Clone(original, null);
@@ -135,13 +130,6 @@ namespace UnityEngine
                 found.Add((T)o);
             }
             return found.ToArray();
-        }
-
-        internal Object ShallowCopy()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.destroyed = false;
-            return copy;
         }
     }
 }

@@ -97,13 +97,8 @@ namespace UnityEngine
         /// <summary>Loads at once; the request reads as done from the next frame on.</summary>
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
-            return LoadAsync(path, typeof(T));
-        }
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
             ResourceRequest request = new ResourceRequest();
-            request.loaded = Load(path, type);
+            request.loaded = Load(path, typeof(T));
             pending.Add(request);
             return request;
         }

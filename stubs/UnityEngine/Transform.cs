@@ -5,11 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        Self = 1,
-    }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform parentRef;
@@ -191,32 +186,16 @@ namespace UnityEngine
             return current;
         }
 
+        /// <summary>Moves the object along its own axes.</summary>
         public void Translate(float x, float y, float z)
         {
-            Translate(new Vector3(x, y, z), Space.Self);
+            position += rotation * new Vector3(x, y, z);
         }
 
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        }
-
+        /// <summary>Turns the object about its own axes.</summary>
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRot = localRot * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
+            localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

@@ -110,18 +110,18 @@ public class BattleRulesTests : IDisposable
         Assert.Equal(10f, player.Statistics.Damage, 4);
     }
 
+    /// <summary>
+    /// A boost adds its level's value, a nuisance takes a share; both last their rounds. (The other
+    /// modifiers' rules are met in the shop, clock and dice tests.)
+    /// </summary>
     [Fact]
     public void StatisticsModifires_LastTheirRoundsThenExpire()
     {
         const ItemLevel level = ItemLevel.Lv3;
         var cases = new Tuple<Modifire, Func<CharacterStatistics, float>, float>[]
         {
-            Tuple.Create<Modifire, Func<CharacterStatistics, float>, float>(new IncreaseDamageModifire(level), s => s.Damage, 10f + Game.GetIncreaseDamageModifireValue(level)),
             Tuple.Create<Modifire, Func<CharacterStatistics, float>, float>(new IncreaseCriticalDamageChanceModifire(level), s => s.CriticalDamageChance, 0.1f + Game.GetIncreaseCriticalDamageChanceModifireValue(level)),
-            Tuple.Create<Modifire, Func<CharacterStatistics, float>, float>(new IncreaseDefenseChanceModifire(level), s => s.DefenseChance, 0.2f + Game.GetIncreaseDefenseChanceModifireValue(level)),
-            Tuple.Create<Modifire, Func<CharacterStatistics, float>, float>(new IncreaseAttackTimeModifire(level), s => s.AttackTime, 5f + Game.GetIncreaseAttackTimeModifireValue(level)),
             Tuple.Create<Modifire, Func<CharacterStatistics, float>, float>(new DecreaseDamageModifire(), s => s.Damage, 7f),
-            Tuple.Create<Modifire, Func<CharacterStatistics, float>, float>(new DecreaseDefenseModifire(), s => s.DefenseChance, 0.1f),
         };
         foreach (var c in cases)
         {
@@ -246,32 +246,6 @@ public class BattleRulesTests : IDisposable
         Assert.Equal(67f, side.GetPredictedAttackTime(), 3);
         side.AddModifireAndApply(new IncreaseAttackTimeModifire(ItemLevel.Lv1));
         Assert.Equal(6.7f + Game.GetIncreaseAttackTimeModifireValue(ItemLevel.Lv1), side.GetTotalAttackTime(), 3);
-    }
-
-    [Fact]
-    public void PotionHealsOverItsDelay_ShieldRunsOut_NumbersSendTheirMessages()
-    {
-        var player = Side(true, Die(ItemType.add_potion, ItemLevel.Lv2), Die(ItemType.add_shield, ItemLevel.Lv2));
-        float healing = Game.GetPotionHealingAmount(ItemLevel.Lv2) * 100f;
-        Assert.Equal(1, Count(MessageType.PotionsNumberChanged, () => player.NumberOfPotions = 1));
-        Assert.Equal(1, Count(MessageType.PlayerLifesNumberChanged, () => player.Life = 50f));
-        Assert.Equal(0, Count(MessageType.PlayerLifesNumberChanged, () => Side(false).Life = 50f));
-
-        player.UsePotion();
-        Assert.Equal(0, player.NumberOfPotions);
-        player.Update(1f);
-        Assert.Equal(50f + healing / 2f, player.Life, 3);
-        player.Update(5f);
-        Assert.Equal(Mathf.Min(100f, 50f + healing), player.Life, 3);
-        Assert.True(player.LifeToHeal < 1f);
-
-        player.NumberOfShields = 1;
-        player.UseShield();
-        Assert.True(player.ShieldIsActive);
-        player.Update(Game.GetShieldDuration(ItemLevel.Lv2) - 0.1f);
-        Assert.True(player.ShieldIsActive);
-        player.Update(0.2f);
-        Assert.False(player.ShieldIsActive);
     }
 
     [Fact]

@@ -260,22 +260,41 @@ public class BattleTests : IDisposable
     }
 
     [Fact]
-    public void TheAisPotionHealsOverItsDelay_ItsShieldBlocksForItsDuration()
+    public void APotionHealsOverItsDelayUpToFullLife_AShieldBlocksForItsDuration()
     {
         BattleManager battle = StartBattle();
         CharacterTurnData opponent = battle.OpponentTurnData;
+        CharacterStatistics statistics = opponent.Statistics;
         opponent.NumberOfPotions = opponent.NumberOfShields = 1;
         opponent.Life = 4f;
         battle.OpponentBehaviour.Ai.DuringTheDefense(opponent, battle.PlayerTurnData, 5f);
+        float drunk = Time.time;
         Assert.True(opponent.NumberOfPotions + opponent.NumberOfShields == 0 && opponent.ShieldIsActive);
         Assert.True(battle.OpponentBehaviour.Shield.gameObject.activeSelf);
 
         AutoAttackManager.Instance.EnableTarget(battle.OpponentBehaviour.Defense.Target);
         Engine.PointerDown(battle.OpponentBehaviour.Defense.Target.gameObject, _tap);
         Assert.Equal(4f, opponent.Life);
-        Engine.Run(Mathf.Max(opponent.Statistics.PotionDelay, opponent.Statistics.ShieldDuration) + 0.5f);
-        Assert.Equal(4f + opponent.Statistics.PotionHealingAmount * opponent.Statistics.Life, opponent.Life, 3);
+        Engine.Run(statistics.ShieldDuration - (Time.time - drunk) - 0.1f);
+        Assert.True(opponent.ShieldIsActive);
+        Engine.Run(0.5f);
         Assert.False(opponent.ShieldIsActive || battle.OpponentBehaviour.Shield.gameObject.activeSelf);
+        float heal = statistics.PotionHealingAmount * statistics.Life;
+        Assert.Equal(4f + heal * (Time.time - drunk) / statistics.PotionDelay, opponent.Life, 3);
+        Engine.Run(statistics.PotionDelay);
+        Assert.Equal(4f + heal, opponent.Life, 3);
+
+        // The player's potion, drunk near full life, stops at it; the count's changes are sent.
+        CharacterTurnData player = battle.PlayerTurnData;
+        player.Life = player.Statistics.Life - 1f;
+        int sent = 0;
+        uint listner = SimpleMessageSystem.SMS.AddListner(m => sent++, SimpleMessageSystem.MessageType.PotionsNumberChanged);
+        player.NumberOfPotions = 1;
+        battle.ActivatePotionOnPlayer();
+        SimpleMessageSystem.SMS.RemoveListner(listner);
+        Assert.Equal(2, sent);
+        Engine.Run(player.Statistics.PotionDelay);
+        Assert.Equal(player.Statistics.Life, player.Life);
         Assert.Empty(Engine.Exceptions);
     }
 

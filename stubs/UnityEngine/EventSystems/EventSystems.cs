@@ -50,18 +50,12 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-        }
-
         static readonly Dictionary<int, PointerEventData> pointers = new Dictionary<int, PointerEventData>();
 
         public int pointerId;
         public Vector2 position;
         public Vector2 pressPosition;
         public Vector2 delta;
-        public InputButton button;
         public bool eligibleForClick;
         public GameObject pointerPress;
         public GameObject pointerDrag;

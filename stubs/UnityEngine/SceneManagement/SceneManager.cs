@@ -48,9 +48,6 @@ namespace UnityEngine.SceneManagement
             }
             return roots.ToArray();
         }
-
-        public override bool Equals(object other) { return other is Scene && ((Scene)other)._data == _data; }
-        public override int GetHashCode() { return _data == null ? 0 : _data.GetHashCode(); }
     }
 
     public static class SceneManager

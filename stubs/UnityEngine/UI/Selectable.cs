@@ -32,10 +32,6 @@ namespace UnityEngine.UI
                     {
                         return false;
                     }
-                    if (g.enabled && g.ignoreParentGroups)
-                    {
-                        return true;
-                    }
                 }
             }
             return true;
@@ -57,10 +53,10 @@ namespace UnityEngine.UI
             set { _onClick = value; }
         }
 
-        /// <summary>A left click on an active, interactable button invokes onClick.</summary>
+        /// <summary>A click on an active, interactable button invokes onClick.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
+            if (IsActive() && IsInteractable())
             {
                 _onClick.Invoke();
             }
@@ -163,7 +159,7 @@ namespace UnityEngine.UI
         /// <summary>A click on an active, interactable toggle flips it.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
+            if (IsActive() && IsInteractable())
             {
                 isOn = !isOn;
             }
