@@ -17,7 +17,7 @@ namespace Example
     {
         public static void Register()
         {
-            Boss("FatGuy", root =>
+            Opponent("FatGuy", root =>
             {
                 root.AddComponent<OpponentBehaviour>();
                 FatGuyAttack attack = root.AddComponent<FatGuyAttack>();
@@ -30,7 +30,7 @@ namespace Example
                 defense.DamagedCar.transform.SetParent(defense.ProtectorTargetAvatar.transform, false);
                 defense.ProtectorTargetAvatar.SetActive(false);
             });
-            Boss("MadScientist", root =>
+            Opponent("MadScientist", root =>
             {
                 MadScientistBehaviour behaviour = root.AddComponent<MadScientistBehaviour>();
                 behaviour.StandardAttack = root.AddComponent<OpponentAttack>();
@@ -40,7 +40,7 @@ namespace Example
                 attack.ChibiDiceRangerAvatar = Chibi(root);
                 root.AddComponent<OpponentDefense>();
             });
-            Boss("MasterOfPuppets", root =>
+            Opponent("MasterOfPuppets", root =>
             {
                 root.AddComponent<OpponentBehaviour>();
                 MasterOfPuppetsAttack attack = root.AddComponent<MasterOfPuppetsAttack>();
@@ -55,7 +55,7 @@ namespace Example
                 defense.ProtectorDamageIndicators = Wear(defense.ProtectorTargetAvatar, "ProtectorDamage");
                 defense.ProtectorTargetAvatar.SetActive(false);
             });
-            Boss("MegaLeader", root =>
+            Opponent("MegaLeader", root =>
             {
                 MegaLeaderBehaviour behaviour = root.AddComponent<MegaLeaderBehaviour>();
                 behaviour.StandardAttack = root.AddComponent<OpponentAttack>();
@@ -69,13 +69,13 @@ namespace Example
                 attack.ChibiDiceRangerAvatar = Chibi(root);
                 root.AddComponent<MegaLeaderDefense>().Wall = Filler.Child(root.transform, "Wall", typeof(Animator), typeof(LivingWall)).GetComponent<LivingWall>();
             });
-            Boss("Tetrahedron", root =>
+            Opponent("Tetrahedron", root =>
             {
                 root.AddComponent<OpponentBehaviour>();
                 root.AddComponent<TetrahedronAttack>();
                 root.AddComponent<TetrahedronDefense>();
             });
-            Boss("FakeDiceBreaker", root =>
+            Opponent("FakeDiceBreaker", root =>
             {
                 OpponentBehaviour behaviour = root.AddComponent<OpponentBehaviour>();
                 FakeDiceBreakerAttack attack = root.AddComponent<FakeDiceBreakerAttack>();
@@ -108,7 +108,11 @@ namespace Example
             });
         }
 
-        private static void Boss(string name, Action<GameObject> build)
+        /// <summary>
+        /// An opponent's prefab at "Opponents/&lt;name&gt;": build's parts, Filler for the rest, the
+        /// aura off and the avatar's wear.
+        /// </summary>
+        public static void Opponent(string name, Action<GameObject> build)
         {
             Resources.Register("Opponents/" + name, Engine.CreatePrefab(name, root =>
             {

@@ -12,16 +12,12 @@ namespace Example
     {
         public static void Register()
         {
-            Resources.Register("Opponents/StandardOpponent", Engine.CreatePrefab("StandardOpponent", root =>
+            Bosses.Opponent("StandardOpponent", root =>
             {
                 root.AddComponent<OpponentBehaviour>();
                 root.AddComponent<OpponentAttack>();
                 root.AddComponent<OpponentDefense>();
-                Filler.Fill(root);
-                OpponentBehaviour behaviour = root.GetComponent<OpponentBehaviour>();
-                behaviour.EnergyAura.SetActive(false);
-                behaviour.DamageIndicators = Bosses.Wear(behaviour.TargetAvatar, "OpponentWear");
-            }));
+            });
         }
     }
 }

@@ -17,9 +17,10 @@ namespace Example
     /// text, the buttons and other controls, the pictures shown, the dice, the carousels' selection,
     /// the judgment clock's hand and sections, the targets that take taps or swipes (a rocket with
     /// how far it has come, the beams with where they meet), and the marks (a lock, a glow, a
-    /// powerup, a shield, a level-up, a boss's digit, a fighter's wear). What an animation has hidden is left out. An
-    /// object is named as in the scene, "(Clone)" left out, with [n] (0-based, in scene order) when
-    /// several share the name; commands address objects the same way.
+    /// powerup, a shield, a level-up, a fireball, a boss's digit, a fighter's wear). What an
+    /// animation has hidden is left out. An object is named as in the scene, "(Clone)" left out,
+    /// with [n] (0-based, in scene order) when several share the name; commands address objects
+    /// the same way.
     /// </summary>
     public class View
     {

@@ -27,8 +27,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// No physics but trigger contacts (Engine.RunTriggerContacts): an enabled collider makes its object a target for
-    /// pointer events, and a unit box around it.
+    /// No physics but trigger contacts (Engine.RunTriggerContacts): an enabled collider makes its
+    /// object a target for pointer events, and a unit box around it.
     /// </summary>
     public class Collider2D : Behaviour
     {

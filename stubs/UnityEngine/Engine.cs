@@ -8,8 +8,9 @@ namespace UnityEngine
     /// <summary>
     /// What the host calls to do the engine's part: step frames, build prefab assets, deliver input,
     /// and start clean. Each Step runs, in order: Start of newly enabled scripts, Update, the trigger
-    /// contacts, the coroutines whose wait is over (yield null, WaitForSeconds, finished requests), the Animators,
-    /// LateUpdate, the WaitForEndOfFrame coroutines, then the destroys asked for during the frame.
+    /// contacts, the coroutines whose wait is over (yield null, WaitForSeconds, finished requests),
+    /// the Animators, LateUpdate, the WaitForEndOfFrame coroutines, then the destroys asked for
+    /// during the frame.
     /// </summary>
     public static partial class Engine
     {

@@ -12,8 +12,8 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> copiedFields = new Dictionary<Type, FieldInfo[]>();
 
         /// <summary>
-        /// Copies the hierarchy of a GameObject. Every instance field of every component is copied, public or private,
-        /// inherited ones included, except [NonSerialized] ones (which keep the value the constructor
+        /// Copies the hierarchy of a GameObject. Every instance field of every component is copied,
+        /// public or private, inherited ones included, except [NonSerialized] ones (which keep the value the constructor
         /// gave them, as in Unity) and UnityEvents (runtime listeners are not copied, as in Unity). A
         /// reference to an object inside the copied hierarchy points at its copy; arrays, lists and
         /// instances of [Serializable] classes are copied element by element (field by field) with

@@ -9,9 +9,10 @@ namespace UnityEngine
         static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 
         /// <summary>
-        /// After the Update calls: each pair of live, enabled colliders on active objects, one of them a trigger, whose
-        /// boxes overlap now and did not in the frame before, calls OnTriggerEnter2D on both objects' scripts, each with
-        /// the other's collider. A box is the BoxCollider2D's size (or a unit) around its object's position.
+        /// After the Update calls: each pair of live, enabled colliders on active objects, one of them a
+        /// trigger, whose boxes overlap now and did not in the frame before, calls OnTriggerEnter2D on
+        /// both objects' scripts, each with the other's collider. A box is the BoxCollider2D's size (or
+        /// a unit) around its object's position.
         /// </summary>
         static void RunTriggerContacts()
         {
