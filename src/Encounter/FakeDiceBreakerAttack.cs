@@ -102,10 +102,7 @@ namespace RallaLia.DiceBreaker.Encounter
 		private IEnumerator OpponentKnockOutCoroutine()
 		{
 			_breakeTimer = true;
-			if(_fireballsPicked)
-			{
-				Fireballs.ReturnAllFireballs();
-			}
+			StopFireballs();
 			SingleSceneSingleton<BattleFxManager>.Instance.OnDeath();
 			Singleton<SoundManager>.Instance.PlaySFX(SingleSceneSingleton<BattleFxManager>.Instance.CLIP_KO);
 			_battle.OpponentBehaviour.PlayKnockOut();
@@ -118,6 +115,39 @@ namespace RallaLia.DiceBreaker.Encounter
 			}
 			_breakeTimer = false;
 			_battle.Timer.Value = 0f;
+		}
+
+		/// <summary>
+		/// The timer stands still while the boss's KO plays; once it runs out, no fireball hits.
+		/// </summary>
+		protected override void RepeatEveryAttackFrame()
+		{
+			if(_breakeTimer)
+			{
+				_battle.Timer.Value += Time.deltaTime;
+			}
+			else if(_battle.Timer.Value <= 0f)
+			{
+				StopFireballs();
+			}
+		}
+
+		protected override void WhenPlayerIsDefeated()
+		{
+			StopFireballs();
+			base.WhenPlayerIsDefeated();
+		}
+
+		/// <summary>
+		/// The fireballs in flight go and the player's ammo is spent, so no hit lands after the duel.
+		/// </summary>
+		private void StopFireballs()
+		{
+			if(_fireballsPicked)
+			{
+				Fireballs.ReturnAllFireballs();
+				Fireballs.Ammo.Value = 0;
+			}
 		}
 
 		/// <summary>

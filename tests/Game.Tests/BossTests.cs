@@ -283,6 +283,15 @@ public class BossTests : IDisposable
         RunUntil(() => PlayerLife < player);
         Assert.True(duel.gameObject.activeInHierarchy);
         Assert.Equal(player - _battle.OpponentTurnData.Statistics.Damage, PlayerLife, 3);
+
+        // Once the time is out, neither the fireballs in flight nor a tap hits any more.
+        Action shoot = () => Engine.PointerDown(duel.gameObject, Tap);
+        RunUntil(() => _battle.Timer.Value <= 0f, shoot);
+        player = PlayerLife;
+        opponent = OpponentLife;
+        RunUntil(() => !duel.gameObject.activeInHierarchy, shoot);
+        Assert.Equal(player, PlayerLife);
+        Assert.Equal(opponent, OpponentLife);
     }
 
     [Fact]
@@ -307,7 +316,12 @@ public class BossTests : IDisposable
         Collider2D beam = boss.GetComponent<FakeDiceBreakerAttack>().MegaBlast.GetComponent<Collider2D>();
         RunUntil(() => beam.enabled);
         _battle.OpponentTurnData.Life = 1f;
-        RunUntil(() => !beam.enabled, () => Engine.PointerDown(beam.gameObject, Tap));
+        // The timer waits for the KO, not below the 0 that the beam's win sets.
+        RunUntil(() => !beam.enabled, () =>
+        {
+            Assert.True(_battle.Timer.Value >= 0f);
+            Engine.PointerDown(beam.gameObject, Tap);
+        });
         RunUntil(() => _battle.BattleInfo.KOSprite.enabled);
         RunUntil(() => Object.FindObjectOfType<BattleSummaryScreen>() != null);
         Assert.NotEqual(_battle.Summary.GetCash(false), _battle.Summary.GetCash(true));
