@@ -53,6 +53,7 @@ namespace RallaLia.DiceBreaker
 					else
 					{
 						Singleton<GameManager>.Instance.Variables.SetBool("tutorial_2", true);
+						Singleton<GameManager>.Instance.SaveGame();
 					}
 
 				}

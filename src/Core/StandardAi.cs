@@ -226,7 +226,7 @@ namespace RallaLia.DiceBreaker.Core
                     case ItemType.add_increase_bonus_chance:
                         break;
                     case ItemType.add_clock_hand_speed_modifire:
-                        var itemE = new ClockHandRandomSpeedModifireItem();
+                        var itemE = new ClockHandSpeedModifireItem();
                         _availableItems.Add(itemE);
                         _playerAttackItems.Add(itemE);
                         _playerDefenseItems.Add(itemE);

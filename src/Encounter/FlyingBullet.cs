@@ -93,7 +93,7 @@ namespace RallaLia.DiceBreaker.Encounter {
 			transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 
 			_bulletTransform.localPosition = _startPosition;
-			_bulletTransform.rotation = _startRotation;
+			_bulletTransform.localRotation = _startRotation;
 
 			BulletFire.SetActive(true);
 			Smoke.EnableEmission(false);

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace RallaLia.DiceBreaker.Encounter
 {
     /// <summary>
-    /// The attack is chosen per turn with even odds between the two.
+    /// The attack is chosen per turn with even odds between the two, or is the one there is.
     /// </summary>
     public class MadScientistBehaviour : OpponentBehaviour
     {
@@ -13,12 +13,14 @@ namespace RallaLia.DiceBreaker.Encounter
         public override void PrepareAttack()
         {
             Attack = UnityEngine.Random.value > 0.5f ? StandardAttack : SpecialAttack;
+            if (!Attack)
+                Attack = StandardAttack ? StandardAttack : SpecialAttack;
         }
 
         protected override void InitializeAttack()
         {
-            // Either attack slot may be empty. An empty slot is skipped, but PrepareAttack can
-            // still pick it.
+            // Either attack slot may be empty. An empty slot is skipped, and PrepareAttack then
+            // picks the other.
             if (StandardAttack)
                 StandardAttack.Initialize(this);
 

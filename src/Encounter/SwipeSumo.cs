@@ -143,9 +143,10 @@ namespace RallaLia.DiceBreaker.Encounter
 			OnSwipeOut();
 			direction.z = 0f;
 			_animator.SetBool(HIT_HASH, true);
-			// Keeps moving until x passes StartPosition.x. A direction that never raises x never
-			// ends this loop.
-			while(base.transform.localPosition.x < StartPosition.x)
+			// Keeps moving until x is as far from where it stood as StartPosition.x is, to the
+			// right or to the left.
+			float from = base.transform.localPosition.x;
+			while(Mathf.Abs(base.transform.localPosition.x - from) < Mathf.Abs(StartPosition.x - from))
 			{
 				base.transform.position += direction * Time.deltaTime * FlyAwaySpeed;
 				yield return null;

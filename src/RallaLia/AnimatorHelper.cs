@@ -41,8 +41,8 @@ namespace RallaLia
             if (nextAnimatorStateInfo.shortNameHash == _stateShortNameHash)
             {
                 // If the target state is only the next one in a transition, waits until it becomes
-                // the current state.
-                while (animatorStateInfo.shortNameHash != _stateShortNameHash)
+                // the current state, or until another transition takes its place.
+                while (animatorStateInfo.shortNameHash != _stateShortNameHash && nextAnimatorStateInfo.shortNameHash == _stateShortNameHash)
                 {
                     yield return null;
                     animatorStateInfo = _animator.GetCurrentAnimatorStateInfo(0);

@@ -333,7 +333,7 @@ public class ComicScreen : GameScreen, IComicPlayer, IPointerDownHandler, IPoint
 
     public void HideFrame()
     {
-        // With no balloon open, the next command is not started here.
+        // With no balloon open, the next command starts at once.
         if (CurrentBalloonIndex >= 0)
         {
             Balloons[CurrentBalloonIndex].Hide(() =>
@@ -341,6 +341,10 @@ public class ComicScreen : GameScreen, IComicPlayer, IPointerDownHandler, IPoint
                 CurrentBalloonIndex = -1;
                 ProcessNextCommand();
             });
+        }
+        else
+        {
+            ProcessNextCommand();
         }
     }
 

@@ -12,6 +12,8 @@ public class DiceFusionScreen : GameScreen
 {
     private NavigationBar _navigationBar;
 
+    private bool _fusing;
+
     /// <summary>
     /// Mighty equipment bag
     /// </summary>
@@ -77,6 +79,12 @@ public class DiceFusionScreen : GameScreen
     /// </summary>
     private void TryFuseItems()
     {
+        // A second tap while a fusion is under way fuses nothing more.
+        if (_fusing)
+        {
+            return;
+        }
+
         DraggableItem firsItem = FusionSlotFirst.GetComponentInChildren<DraggableItem>();
         DraggableItem secondItem = FusionSlotSecond.GetComponentInChildren<DraggableItem>();
 
@@ -107,6 +115,7 @@ public class DiceFusionScreen : GameScreen
             yield break;
         }
 
+        _fusing = true;
         SoundManager.PlayFuseButtonClick();
         AnimatorHelper.PlayFromBegining(DiceFusionEffectAnimator, DICE_FUSION_HASH);
 
@@ -131,6 +140,7 @@ public class DiceFusionScreen : GameScreen
         SimpleMessageSystem.SMS.SendMessage(SimpleMessageSystem.MessageType.EquipmentItemsReorganized);
 
         GameManager.Instance.SaveGame();
+        _fusing = false;
     }
 
   

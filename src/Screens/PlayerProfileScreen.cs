@@ -15,7 +15,7 @@ namespace RallaLia.DiceBreaker.Screens
     {
         private NavigationBar _navigationBar;
         /// <summary>
-        /// Holds the id from the latest registration; only that one is removed on destroy.
+        /// Holds the id of the one registered listener, removed on destroy.
         /// </summary>
         private uint _listnerId;
 
@@ -62,8 +62,9 @@ namespace RallaLia.DiceBreaker.Screens
 
         private void RegisterListners()
         { 
-            // Registering happens on every OnNavigateTo, so entering the screen again before it is
-            // destroyed adds another listener.
+            // Registering happens on every OnNavigateTo, so the listener of an earlier visit goes
+            // first.
+            SMS.RemoveListner(_listnerId);
             _listnerId = SMS.AddListner(
                 (msg) => 
                 {

@@ -84,10 +84,15 @@ namespace RallaLia.DiceBreaker.Screens
 
         /// <summary>
         /// Item names outside the three known boxes are ignored, so the buy button does nothing for
-        /// them.
+        /// them, nor with no item selected.
         /// </summary>
         void OnBoxBuy()
         {
+            if (Carusel.SelectedItem == null)
+            {
+                return;
+            }
+
             switch (Carusel.SelectedItem.ItemName)
             {
                 case "small_box":

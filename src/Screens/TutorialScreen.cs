@@ -284,7 +284,7 @@ namespace RallaLia.DiceBreaker.Screens
         }
 
         /// <summary>
-        /// With no balloon open, no next command runs and the script stalls here.
+        /// With no balloon open, the next command runs at once.
         /// </summary>
         public void HideFrame()
         {
@@ -296,6 +296,10 @@ namespace RallaLia.DiceBreaker.Screens
                         ProcessNextCommand();
                     }
                 );
+            }
+            else
+            {
+                ProcessNextCommand();
             }
         }
 

@@ -44,12 +44,15 @@ namespace RallaLia.DiceBreaker.Screens
         }
 
         /// <summary>
-        /// Click listeners are added on each navigation, so repeated visits stack handlers and one
-        /// click can start several navigations.
+        /// Click listeners are set on each navigation; those of an earlier visit go first, so one
+        /// click starts one navigation.
         /// </summary>
         public override void OnNavigateTo(object context)
         {
             base.OnNavigateTo(context);
+            Tutorial1.onClick.RemoveAllListeners();
+            Tutorial2.onClick.RemoveAllListeners();
+            Tutorial3.onClick.RemoveAllListeners();
             Tutorial1.onClick.AddListener(() =>
                 {
                     SoundManager.PlayButtonClick();

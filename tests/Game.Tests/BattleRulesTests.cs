@@ -292,5 +292,10 @@ public class BattleRulesTests : IDisposable
         Assert.Equal(9, opponent.Diamonds);
         Assert.Equal(10f + Game.GetIncreaseDamageModifireValue(ItemLevel.Lv2), opponent.Statistics.Damage, 4);
         Assert.Empty(player.Modifires);
+
+        var nuisance = Side(false, Die(ItemType.add_clock_hand_speed_modifire, ItemLevel.Lv1));
+        nuisance.Diamonds = 10;
+        new StandardAi().OnActionSelection(nuisance, player);
+        Assert.IsType<JudgmentClockHandSpeedModifire>(Assert.Single(player.Modifires));
     }
 }

@@ -99,6 +99,14 @@ public class BossTests : IDisposable
         Engine.Drag(sumo.gameObject, new Vector2(540f, 900f), new Vector2(600f, 1500f));
         Assert.False(sumo.gameObject.activeSelf);
         Assert.Equal(sumos() / 2f, hero.GetFloat("WEIGHT"));
+
+        // Thrown up and to the left, it flies as far the other way, and is back in the pool.
+        sumo = Active<SwipeSumo>()[0];
+        sumo.StartPosition.x = sumo.transform.localPosition.x + 5f;
+        Engine.Drag(sumo.gameObject, new Vector2(540f, 900f), new Vector2(300f, 1500f));
+        float end = Time.time + 1f;
+        RunUntil(() => Time.time > end);
+        Assert.False(sumo.gameObject.activeSelf);
     }
 
     [Fact]
@@ -123,7 +131,12 @@ public class BossTests : IDisposable
     [Fact]
     public void MadScientist_ARocketPushedUpFallsBack_OneThatReachesItsEndKnocksThePlayerOut()
     {
-        Rocket rocket = Fight("MadScientist").GetComponent<MadScientistAttack>().Rocket;
+        OpponentBehaviour scientist = Fight("MadScientist");
+        // With its standard attack slot left empty, the scientist launches the rocket each time,
+        // also where the draw picks the empty slot, as the first one does after seed 2.
+        ((MadScientistBehaviour)scientist).StandardAttack = null;
+        UnityEngine.Random.InitState(2);
+        Rocket rocket = scientist.GetComponent<MadScientistAttack>().Rocket;
         RunUntil(() => rocket.gameObject.activeInHierarchy);
         Engine.Run(1f);
         float closeness = rocket.RocketShaker.Intensity;

@@ -66,6 +66,8 @@ namespace Game.Tests
         public void ComicScriptPlaysThroughItsCommandsToTheEnd()
         {
             Comic comic = LoadComic("Comics/comic_1");
+            // A HideFrame with no balloon open goes straight on.
+            comic.ScriptEN = new TextAsset(comic.ScriptEN.text.Replace("FadeToSecondaryMusic\n", "FadeToSecondaryMusic\nHideFrame\n"));
             ScreensManager.Instance.NavigateTo(typeof(TutorialsScreen));
             RunUntil(() => Object.FindObjectOfType<TutorialsScreen>());
             ScreensManager.Instance.NavigateTo(typeof(ComicScreen), new CutsceneContext() { CutsceneId = "comic_1" });
@@ -105,6 +107,7 @@ namespace Game.Tests
         public void TutorialPlaysFromThePickerAndComesBackToIt()
         {
             Comic tutorial = LoadComic("Tutorials/tutorial_1");
+            tutorial.ScriptEN = new TextAsset("HideFrame\n" + tutorial.ScriptEN.text);
             ScreensManager.Instance.NavigateTo(typeof(TutorialsScreen));
             RunUntil(() => Object.FindObjectOfType<TutorialsScreen>());
             Engine.Click(Object.FindObjectOfType<TutorialsScreen>().Tutorial1.gameObject);
@@ -121,7 +124,7 @@ namespace Game.Tests
         /// <summary>
         /// Both languages show the same frames of one prefab, so their scripts run the same
         /// commands; a tutorial player moves on only after frames, balloons, shakes and waits, and
-        /// either player stalls on a HideFrame with no balloon open.
+        /// no script hides a balloon that is not open.
         /// </summary>
         [Theory]
         [InlineData("Comics/comic_0")]

@@ -194,6 +194,7 @@ public class CoreDataTests : IDisposable
         Assert.Equal(harmonizer, new EquipmentItem("x", ItemType.add_harmonizer, ItemLevel.Lv1).GetItemDescriptionString());
         Assert.Equal(harmonizers, new EquipmentItem("x", ItemType.add_harmonizer, ItemLevel.Lv3).GetItemDescriptionString());
         Assert.Equal(skinLevel, EquipmentItem.CreateSkinDice().GetItemLevelString());
+        Assert.Contains("+10%", new EquipmentItem("x", ItemType.add_increase_defense, ItemLevel.Lv2).GetItemDescriptionString());
         foreach (ItemType type in Enum.GetValues(typeof(ItemType)))
         {
             foreach (ItemLevel itemLevel in new[] { ItemLevel.Lv1, ItemLevel.Lv6 })

@@ -142,6 +142,7 @@ namespace Game.Tests
             Run("drag Bag/Slots1/DraggableItem FusionSlotSecond");
 
             Run("tap FuseButton");
+            Run("tap FuseButton");
             string fused = Run("wait 1");
             Assert.Contains("+ die Bag/Slots0/DraggableItem: add_potion Lv2", fused);
             Assert.Contains("+ mark FusionSlotFirst", fused);
