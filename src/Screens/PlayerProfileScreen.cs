@@ -64,7 +64,7 @@ namespace RallaLia.DiceBreaker.Screens
         { 
             // Registering happens on every OnNavigateTo, so the listener of an earlier visit goes
             // first.
-            SMS.RemoveListner(_listnerId);
+            UnregisterListners();
             _listnerId = SMS.AddListner(
                 (msg) => 
                 {
