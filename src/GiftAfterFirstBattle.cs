@@ -21,7 +21,7 @@ namespace RallaLia.DiceBreaker
 				LocalizationManager.GetLocalizedString("message_first_gift_title"),
 				DialogBox.Buttons.YesNo,
 				GiftIconPrefab,
-				(bool TutorialOffered) => 
+				(bool tutorialAccepted) => 
 				{
 					// Gift, flag and save happen before the scene unload, whichever button was
 					// pressed.
@@ -32,7 +32,7 @@ namespace RallaLia.DiceBreaker
 					// The gift scene has the same name as the gift flag.
 					SceneManager.UnloadScene(GIFT_NAME);
 
-					if (TutorialOffered)
+					if (tutorialAccepted)
 					{
 						Singleton<ScreensManager>.Instance.NavigateTo(typeof(RallaLia.DiceBreaker.Screens.TutorialScreen),
 							new TutorialContext()
