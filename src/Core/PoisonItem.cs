@@ -31,7 +31,7 @@ namespace RallaLia.DiceBreaker.Core
       // Level -1 means the buyer does not own this item type. The target must carry neither a
       // harmonizer nor an existing poison, so poison never stacks. Diamonds equal to the price are
       // enough.
-      return (short)self.GetLevelOfItemType(ItemType.enable_poisoning) != -1 &&
+      return self.GetLevelOfItemType(ItemType.enable_poisoning) != ItemLevel.None &&
              !other.HasModifireOfType<HarmonizerModifire>() &&
               !other.HasModifireOfType<PoisonModifire>() &&
              !(this.GetPrice(self) > self.Diamonds);
@@ -40,7 +40,7 @@ namespace RallaLia.DiceBreaker.Core
 
     public override bool IsAvailable(CharacterTurnData self, CharacterTurnData other)
     {
-      return !((short)self.GetLevelOfItemType(ItemType.enable_poisoning) == -1);
+      return self.GetLevelOfItemType(ItemType.enable_poisoning) != ItemLevel.None;
     }
 
 

@@ -32,7 +32,7 @@ namespace RallaLia.DiceBreaker.Core
     {
       // Level -1 means the item type is not owned. GetLimit must be above the current potions, so
       // a full stock blocks buying. Equal diamonds and price is allowed.
-      return (short)self.GetLevelOfItemType(ItemType.add_potion) != -1 &&
+      return self.GetLevelOfItemType(ItemType.add_potion) != ItemLevel.None &&
              this.GetLimit(self) > self.NumberOfPotions &&
              !(this.GetPrice(self) > self.Diamonds);
     }
@@ -40,7 +40,7 @@ namespace RallaLia.DiceBreaker.Core
 
     public override bool IsAvailable(CharacterTurnData self, CharacterTurnData other)
     {
-      return !((short)self.GetLevelOfItemType(ItemType.add_potion) == -1);
+      return self.GetLevelOfItemType(ItemType.add_potion) != ItemLevel.None;
     }
 
 

@@ -31,7 +31,7 @@ namespace RallaLia.DiceBreaker.Core
     {
       // Level -1 means not owned. Buying stops once the shields reach GetLimit, and equal diamonds
       // and price is allowed.
-      return (short)self.GetLevelOfItemType(ItemType.add_shield) != -1 &&
+      return self.GetLevelOfItemType(ItemType.add_shield) != ItemLevel.None &&
              this.GetLimit(self) > self.NumberOfShields &&
              !(this.GetPrice(self) > self.Diamonds);
     }
@@ -39,7 +39,7 @@ namespace RallaLia.DiceBreaker.Core
 
     public override bool IsAvailable(CharacterTurnData self, CharacterTurnData other)
     {
-      return !((short)self.GetLevelOfItemType(ItemType.add_shield) == -1);
+      return self.GetLevelOfItemType(ItemType.add_shield) != ItemLevel.None;
     }
 
 

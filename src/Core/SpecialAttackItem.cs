@@ -31,7 +31,7 @@ namespace RallaLia.DiceBreaker.Core
     {
       // Level -1 means not owned. The stock must stay below GetLimit, and diamonds equal to the
       // price are enough.
-      return (short)self.GetLevelOfItemType(ItemType.add_special_attack) != -1 &&
+      return self.GetLevelOfItemType(ItemType.add_special_attack) != ItemLevel.None &&
              this.GetLimit(self) > self.NumberOfSpecialAttacks &&
              !(this.GetPrice(self) > self.Diamonds);
     }
@@ -39,7 +39,7 @@ namespace RallaLia.DiceBreaker.Core
 
     public override bool IsAvailable(CharacterTurnData self, CharacterTurnData other)
     {
-      return !((short)self.GetLevelOfItemType(ItemType.add_special_attack) == -1);
+      return self.GetLevelOfItemType(ItemType.add_special_attack) != ItemLevel.None;
     }
 
 
