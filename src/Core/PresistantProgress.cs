@@ -96,8 +96,7 @@ namespace RallaLia.DiceBreaker.Core
                     for (int i = 0; i < Configuration.Episodes[level][ep].Battles.Length; i++)
                     {
                         var battle = Configuration.Episodes[level][ep].Battles[i];
-                        BattleStatus value = data.Statuses[level][ep][i];
-                        battle.Status = value;
+                        battle.Status = data.Statuses[level][ep][i];
 
                         // Called per battle so the beaten map and MinClockHandSpeed are rebuilt
                         // from the loaded statuses.
@@ -173,14 +172,13 @@ namespace RallaLia.DiceBreaker.Core
                     }
                 }
             }
-            PresistantData data = new PresistantData()
+            return new PresistantData()
             {
                 Date = System.DateTime.Now,
                 PlayerData = Player.GetPresistantData(),
                 Statuses = statuses,
                 Variables = Variables.GetDictionary()
             };
-            return data;
         }
 
         public void UpdateOpponentsStatuses()
@@ -321,8 +319,7 @@ namespace RallaLia.DiceBreaker.Core
             {
                 try
                 {
-                    PresistantData data = DecryptAndDeserializeData(File.ReadAllText(GameVariables.CLOUD_SAVE_BACKUP_PREFIX_PATH + gameId));
-                    return data;
+                    return DecryptAndDeserializeData(File.ReadAllText(GameVariables.CLOUD_SAVE_BACKUP_PREFIX_PATH + gameId));
                 }
                 catch (System.Exception)
                 {
