@@ -93,8 +93,8 @@ namespace RallaLia.DiceBreaker.Core
             // Estimates damage dealt in one attack window of AttackTime + 3 s. E.g. AttackTime 5,
             // delays 0.5 and 1.5: 8 s * (1 / 1) = 8 hits, so Damage 10 gives 80.
             float cycleTime = self.Statistics.AttackTime + 3f;
-            float cycleNumber = 1f / ((self.Statistics.AttackMinDelay + self.Statistics.AttackMaxDelay) * 0.5f);
-            float cycleCount = cycleTime * cycleNumber;
+            float cyclesPerSecond = 1f / ((self.Statistics.AttackMinDelay + self.Statistics.AttackMaxDelay) * 0.5f);
+            float cycleCount = cycleTime * cyclesPerSecond;
             float finalDamage = self.Statistics.Damage * cycleCount;
             return other.Life <= finalDamage;
         }
