@@ -144,8 +144,8 @@ namespace RallaLia.DiceBreaker.Encounter
         {
             // Spawn points lie on the circle edge, not inside it, because the random vector is
             // normalised. A zero vector would leave the point at the centre.
-            var startLocalPosition = (Vector2)UnityEngine.Random.insideUnitCircle.normalized * EmitCircleRadius;
-            var vector3 = new Vector3(startLocalPosition.x, startLocalPosition.y, z);
+            var startLocalPosition = UnityEngine.Random.insideUnitCircle.normalized * EmitCircleRadius;
+            var startPosition = new Vector3(startLocalPosition.x, startLocalPosition.y, z);
 
             FlyingSkull skull;
             // With a chance of 0.3, about 70% of skulls come from the first pool.
@@ -154,10 +154,10 @@ namespace RallaLia.DiceBreaker.Encounter
             else
                 skull = _skullsPool2.GetInstance();
 
-            skull.StartPosition = vector3;
+            skull.StartPosition = startPosition;
             skull.DestinationPosition = new Vector3(0, 0, z);
 
-            skull.transform.position = vector3;
+            skull.transform.position = startPosition;
             skull.gameObject.SetActive(true);
         }
 
