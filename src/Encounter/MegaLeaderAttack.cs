@@ -24,9 +24,9 @@ namespace RallaLia.DiceBreaker.Encounter
         ObjectPool<FlyingBullet> _bulletsPool;
 
         /// <summary>
-        /// This reuses the name from the skull attack. Here it counts time between bullets.
+        /// Counts the time between bullets.
         /// </summary>
-        protected float _skullEmitCounter;
+        protected float _bulletEmitCounter;
 
         bool _attackTooltip = true;
        
@@ -116,13 +116,13 @@ namespace RallaLia.DiceBreaker.Encounter
 
         protected void TryEmitBullet()
         {
-            _skullEmitCounter += Time.deltaTime;
+            _bulletEmitCounter += Time.deltaTime;
 
-            if (_skullEmitCounter >= BulletEmitRate)
+            if (_bulletEmitCounter >= BulletEmitRate)
             {
                 EmitBullet();
                 // It resets to zero, so at most one bullet spawns per frame.
-                _skullEmitCounter = 0f;
+                _bulletEmitCounter = 0f;
             }
         }
 
@@ -138,7 +138,7 @@ namespace RallaLia.DiceBreaker.Encounter
         public override void Setup()
         {
             // Starting the counter full makes the first bullet appear on the first attack frame.
-            _skullEmitCounter = BulletEmitRate;
+            _bulletEmitCounter = BulletEmitRate;
 
             _battle.PlayerBehaviour.Hide();
             _battle.PlayerBehaviour.Shield = ChibiDiceRangerShield;
