@@ -16,7 +16,7 @@ namespace RallaLia.DiceBreaker.Encounter
 		{
 			// Only the first touch or the left mouse button (id 0 or below) counts; other fingers
 			// are ignored.
-			if(eventData.pointerId < 1)
+			if(eventData.pointerId < MAX_POINTERS_COUNT)
 			{
 				OnHit(eventData.position);
 			}

@@ -63,7 +63,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		public void OnBeginDrag(PointerEventData eventData)
 		{
-			if(_enabled && eventData.pointerId < 1)
+			if(_enabled && eventData.pointerId < MAX_POINTERS_COUNT)
 			{
 				_startTime = Time.time;
 			}
@@ -71,7 +71,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		public void OnEndDrag(PointerEventData eventData)
 		{
-			if(!_enabled || eventData.pointerId >= 1)
+			if(!_enabled || eventData.pointerId >= MAX_POINTERS_COUNT)
 			{
 				return;
 			}
