@@ -74,7 +74,7 @@ namespace RallaLia.DiceBreaker.Encounter {
 		/// </summary>
 		private void OnHitMummy(Vector2 position) {
 			_battle.PlayerTurnData.TryAddBonusCash();
-			((Visual.HitSpeedCounter)SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter).OnHit();
+			SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter.OnHit();
 			SingleSceneSingleton<BattleFxManager>.Instance.OnBlockedHit(position);
 			// Random SFX
 			Singleton<SoundManager>.Instance.PlaySFX(SingleSceneSingleton<BattleFxManager>.Instance.CLIP_HIT_DEFENDED);

@@ -53,7 +53,7 @@ namespace RallaLia.DiceBreaker.Encounter {
 		}
 		private void OnHitProtector(Vector2 position) {
 			_battle.PlayerTurnData.TryAddBonusCash();
-			((Visual.HitSpeedCounter)SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter).OnHit();
+			SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter.OnHit();
 			SingleSceneSingleton<BattleFxManager>.Instance.OnNormalHit(position);
 			Singleton<SoundManager>.Instance.PlaySFX(CLIP_CAR_HIT);
 

@@ -35,7 +35,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		private void OnWallHit(Vector2 position)
 		{
-			(SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter as HitSpeedCounter).OnHit();
+			SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter.OnHit();
 			Wall.OnHit();
 			DefeatedAttackEffect(ref position);
 		}

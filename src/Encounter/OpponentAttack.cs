@@ -40,7 +40,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		protected virtual void OnHit(Vector2 position)
 		{
-			(SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter as HitSpeedCounter).OnHit();
+			SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter.OnHit();
 			if(_battle.PlayerTurnData.ShieldIsActive)
 			{
 				DefeatedAttackEffect(ref position);

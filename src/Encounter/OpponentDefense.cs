@@ -21,7 +21,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		protected virtual void OnHit(Vector2 position)
 		{
-			(SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter as HitSpeedCounter).OnHit();
+			SingleSceneSingleton<BattleManager>.Instance.HitSpeedCounter.OnHit();
 			if(_battle.OpponentTurnData.ShieldIsActive)
 			{
 				DefeatedAttackEffect(ref position);
