@@ -25,11 +25,11 @@ namespace RallaLia.DiceBreaker.Visual
             transform.localRotation = Quaternion.Euler(0f, Position * 90f, 0f);
             // At the centre both factors are 1. At Position 1 the fade is 0.5 and the scale is
             // 0.7.
-            var sFactor = 1f - (Mathf.Abs(Position) * 0.5f);
-            var sAlpaFactor = 1f - (Mathf.Abs(Position) * 0.3f);
-            ItemSlotLevel.color = new Color(1f, 1f, 1f, sFactor);
-            ItemIcon.color = new Color(1f, 1f, 1f, sFactor);
-            _itemSlotLevelTransform.localScale = new Vector3(sAlpaFactor, sAlpaFactor, sAlpaFactor);
+            var alphaFactor = 1f - (Mathf.Abs(Position) * 0.5f);
+            var scaleFactor = 1f - (Mathf.Abs(Position) * 0.3f);
+            ItemSlotLevel.color = new Color(1f, 1f, 1f, alphaFactor);
+            ItemIcon.color = new Color(1f, 1f, 1f, alphaFactor);
+            _itemSlotLevelTransform.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
         }
 
         public void LateUpdate()
