@@ -195,12 +195,12 @@ namespace RallaLia.DiceBreaker.Visual
             var instance = _markersPool.GetInstance();
             // The hand is moved briefly to borrow its transform for the marker, then put back so
             // the sweep is not disturbed.
-            var save = _hand.Position;
+            var savedPosition = _hand.Position;
             _hand.Position = position;
             instance.transform.position = _hand.transform.position;
             instance.transform.rotation = _hand.transform.rotation;
             instance.gameObject.SetActive(true);
-            _hand.Position = save;
+            _hand.Position = savedPosition;
         }
 
         private void OnBonusHit()
@@ -266,14 +266,14 @@ namespace RallaLia.DiceBreaker.Visual
             }
             else if (_data.Type == JudgmentClockData.TestType.Defens)
             {
-                // Despite its name, miss is true when an unhit section was struck; tapping an
-                // already hit section again ends the test.
-                bool miss = false;
+                // Only a strike on an unhit section is a hit; tapping an already hit section again
+                // ends the test.
+                bool hit = false;
                 for (int i = 0; i < _sections.Sections.Count; i++)
                 {
                     if (_sections.Sections[i].Hit) { 
                         if (_sections.Sections[i].TestForHit(position)) {
-                            miss = false;
+                            hit = false;
                             SoundManager.Instance.PlaySFX(CLIP_MISS);
                             break;
                         }
@@ -287,12 +287,12 @@ namespace RallaLia.DiceBreaker.Visual
                             OnBonusHit();
                             SoundManager.Instance.PlaySFX(CLIP_BONUS_HIT);
                         }
-                        miss = true;
+                        hit = true;
                         SoundManager.Instance.PlaySFX(CLIP_HIT);
                         break;
                     }
                 }
-                if (miss) {
+                if (hit) {
                     // Each newly hit section adds an equal share, so hitting all of 4 sections
                     // adds 1 in total.
                     _data.Result += 1f / _sections.Sections.Count;
