@@ -49,11 +49,11 @@ namespace RallaLia.DiceBreaker.Visual
 			bool clockDirection = false;
 			bool clockSections = false;
 			bool clockRandom = false;
-			bool CriticalDamage = false;
+			bool criticalDamage = false;
 			bool defenseUp = false;
 			bool defenseDown = false;
 			bool poison = false;
-			bool attackTies = false;
+			bool attackTime = false;
 			bool bonus = false;
 			bool harmonizer = false;
 
@@ -83,7 +83,7 @@ namespace RallaLia.DiceBreaker.Visual
 					clockRandom = true;
 				}
 				else if (modifires[i] is IncreaseCriticalDamageChanceModifire) {
-					CriticalDamage = true;
+					criticalDamage = true;
 				}
 				else if (modifires[i] is IncreaseDefenseChanceModifire) {
 					defenseUp = true;
@@ -95,7 +95,7 @@ namespace RallaLia.DiceBreaker.Visual
 					poison = true;
 				}
 				else if (modifires[i] is IncreaseAttackTimeModifire) {
-					attackTies = true;
+					attackTime = true;
 				}
 				else if (modifires[i] is IncreaseBonusHitSectionsModifire) {
 					bonus = true;
@@ -113,11 +113,11 @@ namespace RallaLia.DiceBreaker.Visual
 			sound |= ClockDirectionAlert.SetVisibility(clockDirection);
 			sound |= ClockSectionsAlert.SetVisibility(clockSections);
 			sound |= ClockRandomAlert.SetVisibility(clockRandom);
-			sound |= CriticalDamageChanceUp.SetVisibility(CriticalDamage);
+			sound |= CriticalDamageChanceUp.SetVisibility(criticalDamage);
 			sound |= DefenseUp.SetVisibility(defenseUp);
 			sound |= DefenseDown.SetVisibility(defenseDown);
 			sound |= PoisonAlert.SetVisibility(poison);
-			sound |= AttackTimeUp.SetVisibility(attackTies);
+			sound |= AttackTimeUp.SetVisibility(attackTime);
 			sound |= BonusUp.SetVisibility(bonus);
 			sound |= Harmonizer.SetVisibility(harmonizer);
 			
