@@ -43,7 +43,7 @@ namespace RallaLia.DiceBreaker.Visual
 
         protected IEnumerator Rotate()
         {
-            Quaternion currentRotation = DiceSlot.localRotation;
+            Quaternion startRotation = DiceSlot.localRotation;
             Quaternion destinationRotation = Core.GameVariables.ValueRotations[(int)Value];
             float timer = 0f;
             // A zero duration skips the animation, which also avoids dividing by zero below.
@@ -57,7 +57,7 @@ namespace RallaLia.DiceBreaker.Visual
                 timer += Time.deltaTime;
                 // Clamp01 stops the eased value from going past the target on the last frame, when
                 // timer overshoots the duration.
-                DiceSlot.localRotation = Quaternion.Lerp(currentRotation, destinationRotation, Mathf.Clamp01(iTween.easeInOutSine(0, 1, timer / RotationDuration)));
+                DiceSlot.localRotation = Quaternion.Lerp(startRotation, destinationRotation, Mathf.Clamp01(iTween.easeInOutSine(0, 1, timer / RotationDuration)));
                 yield return null;
             }
         }
