@@ -157,8 +157,8 @@ public class BattleSummaryScreen : GameScreen
     {
         // Each listed opponent id reports one achievement at full progress, and only for a
         // signed-in user; any other id reports nothing.
-        var opp = _battleSummaryScreenContext.Battle.OpponentId;
-        switch (opp)
+        var opponentId = _battleSummaryScreenContext.Battle.OpponentId;
+        switch (opponentId)
         {
             case "00_0_05":
                 if (Social.localUser.authenticated)
