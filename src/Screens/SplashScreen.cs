@@ -25,7 +25,7 @@ namespace RallaLia.DiceBreaker.Screens
         public System.Collections.IEnumerator Start()
         {
             //Let's wait 1 sec at least
-            float time = Time.time + 1f;
+            float minimumEndTime = Time.time + 1f;
 
             //Load core scene
             SceneManager.LoadScene("core", LoadSceneMode.Additive);
@@ -40,7 +40,7 @@ namespace RallaLia.DiceBreaker.Screens
 
 
             //More time
-            while (time > Time.time)
+            while (minimumEndTime > Time.time)
             {
                 yield return null;
             }
