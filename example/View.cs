@@ -40,10 +40,10 @@ namespace Example
             View view = new View(screen ? "screen " + Name(screen.gameObject) + phase : "screen none");
 
             List<GameObject> objects = All().ToList();
-            Dictionary<string, List<GameObject>> all = objects.GroupBy(Name).ToDictionary(g => g.Key, g => g.ToList());
+            Dictionary<string, List<GameObject>> byName = objects.GroupBy(Name).ToDictionary(g => g.Key, g => g.ToList());
             foreach (GameObject go in objects.Where(g => g.activeInHierarchy && !AnimatedAway(g.transform)))
             {
-                string name = Display(go, all);
+                string name = Display(go, byName);
                 foreach (Component c in go.GetComponents<Component>())
                 {
                     Text text = c as Text;
@@ -70,7 +70,7 @@ namespace Example
                     else if (c is Dice3d)
                     {
                         GameObject owner = go.transform.parent.GetComponent<DiceWidget>() ? go.transform.parent.gameObject : go;
-                        view.Add(c, "die " + Display(owner, all) + ": " + ((int)((Dice3d)c).Value + 1));
+                        view.Add(c, "die " + Display(owner, byName) + ": " + ((int)((Dice3d)c).Value + 1));
                     }
                     else if (c is ClockHand)
                     {
@@ -111,7 +111,7 @@ namespace Example
                     else if (c is ItemsCarusel && ((ItemsCarusel)c).SelectedItem)
                     {
                         ItemsCarusel carusel = (ItemsCarusel)c;
-                        view.Add(c, "carousel " + name + ": " + Display(carusel.SelectedItem.gameObject, all)
+                        view.Add(c, "carousel " + name + ": " + Display(carusel.SelectedItem.gameObject, byName)
                             + " (" + (carusel.SelectedIndex + 1) + " of " + go.transform.childCount + ")");
                     }
                 }
@@ -233,9 +233,9 @@ namespace Example
             return go.name.Replace("(Clone)", "");
         }
 
-        private static string Display(GameObject go, Dictionary<string, List<GameObject>> all)
+        private static string Display(GameObject go, Dictionary<string, List<GameObject>> byName)
         {
-            List<GameObject> same = all[Name(go)];
+            List<GameObject> same = byName[Name(go)];
             return same.Count > 1 ? Name(go) + "[" + same.IndexOf(go) + "]" : Name(go);
         }
 
