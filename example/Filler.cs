@@ -64,12 +64,12 @@ namespace Example
                     Type fieldType = field.FieldType;
                     if (fieldType.IsArray && typeof(Object).IsAssignableFrom(fieldType.GetElementType()))
                     {
-                        Array array = Array.CreateInstance(fieldType.GetElementType(), ARRAY_LENGTH);
+                        Array placeholders = Array.CreateInstance(fieldType.GetElementType(), ARRAY_LENGTH);
                         for (int i = 0; i < ARRAY_LENGTH; i++)
                         {
-                            array.SetValue(Make(fieldType.GetElementType(), field.Name + i, owner.transform), i);
+                            placeholders.SetValue(Make(fieldType.GetElementType(), field.Name + i, owner.transform), i);
                         }
-                        field.SetValue(owner, array);
+                        field.SetValue(owner, placeholders);
                     }
                     else if (typeof(Object).IsAssignableFrom(fieldType))
                     {
