@@ -201,64 +201,64 @@ namespace RallaLia.DiceBreaker.Core
                     case ItemType.add_harmonizer:
                         break;
                     case ItemType.add_increase_damage:
-                        var itemA = new IncreaseDamageItem();
-                        _availableItems.Add(itemA);
-                        _playerAttackItems.Add(itemA);
-                        _playerDefenseItems.Add(itemA);
+                        var increaseDamageItem = new IncreaseDamageItem();
+                        _availableItems.Add(increaseDamageItem);
+                        _playerAttackItems.Add(increaseDamageItem);
+                        _playerDefenseItems.Add(increaseDamageItem);
                         break;
                     case ItemType.add_increase_defense:
-                        var itemB = new IncreaseDefenseChanceItem();
-                        _availableItems.Add(itemB);
-                        _playerAttackItems.Add(itemB);
+                        var increaseDefenseChanceItem = new IncreaseDefenseChanceItem();
+                        _availableItems.Add(increaseDefenseChanceItem);
+                        _playerAttackItems.Add(increaseDefenseChanceItem);
                         break;
                     case ItemType.add_increase_critical_damage_chance:
-                        var itemC = new IncreaseCriticalDamageChanceItem();
-                        _availableItems.Add(itemC);
-                        _playerAttackItems.Add(itemC);
-                        _playerDefenseItems.Add(itemC);
+                        var increaseCriticalDamageChanceItem = new IncreaseCriticalDamageChanceItem();
+                        _availableItems.Add(increaseCriticalDamageChanceItem);
+                        _playerAttackItems.Add(increaseCriticalDamageChanceItem);
+                        _playerDefenseItems.Add(increaseCriticalDamageChanceItem);
                         break;
                     case ItemType.add_increase_attack_time:
-                        var itemD = new IncreaseAttackTimeItem();
-                        _availableItems.Add(itemD);
-                        _playerAttackItems.Add(itemD);
-                        _playerDefenseItems.Add(itemD);
+                        var increaseAttackTimeItem = new IncreaseAttackTimeItem();
+                        _availableItems.Add(increaseAttackTimeItem);
+                        _playerAttackItems.Add(increaseAttackTimeItem);
+                        _playerDefenseItems.Add(increaseAttackTimeItem);
                         break;
                     case ItemType.add_increase_bonus_chance:
                         break;
                     case ItemType.add_clock_hand_speed_modifire:
-                        var itemE = new ClockHandSpeedModifireItem();
-                        _availableItems.Add(itemE);
-                        _playerAttackItems.Add(itemE);
-                        _playerDefenseItems.Add(itemE);
+                        var clockHandSpeedModifireItem = new ClockHandSpeedModifireItem();
+                        _availableItems.Add(clockHandSpeedModifireItem);
+                        _playerAttackItems.Add(clockHandSpeedModifireItem);
+                        _playerDefenseItems.Add(clockHandSpeedModifireItem);
                         break;
                     case ItemType.add_clock_hand_direction_modifire:
-                        var itemF = new ClockHandDirectionModifireItem();
-                        _availableItems.Add(itemF);
-                        _playerAttackItems.Add(itemF);
-                        _playerDefenseItems.Add(itemF);
+                        var clockHandDirectionModifireItem = new ClockHandDirectionModifireItem();
+                        _availableItems.Add(clockHandDirectionModifireItem);
+                        _playerAttackItems.Add(clockHandDirectionModifireItem);
+                        _playerDefenseItems.Add(clockHandDirectionModifireItem);
                         break;
                     case ItemType.add_clock_hand_random_speed_modifire:
-                        var itemG = new ClockHandRandomSpeedModifireItem();
-                        _availableItems.Add(itemG);
-                        _playerAttackItems.Add(itemG);
-                        _playerDefenseItems.Add(itemG);
+                        var clockHandRandomSpeedModifireItem = new ClockHandRandomSpeedModifireItem();
+                        _availableItems.Add(clockHandRandomSpeedModifireItem);
+                        _playerAttackItems.Add(clockHandRandomSpeedModifireItem);
+                        _playerDefenseItems.Add(clockHandRandomSpeedModifireItem);
                         break;
                     case ItemType.add_decrease_hit_sections:
-                        var itemI = new DecreaseHitSectionsItem();
-                        _availableItems.Add(itemI);
-                        _playerAttackItems.Add(itemI);
-                        _playerDefenseItems.Add(itemI);
+                        var decreaseHitSectionsItem = new DecreaseHitSectionsItem();
+                        _availableItems.Add(decreaseHitSectionsItem);
+                        _playerAttackItems.Add(decreaseHitSectionsItem);
+                        _playerDefenseItems.Add(decreaseHitSectionsItem);
                         break;
                     case ItemType.add_decrease_damage:
-                        var itemH = new DecreaseDamageItem();
-                        _availableItems.Add(itemH);
-                        _playerAttackItems.Add(itemH);
+                        var decreaseDamageItem = new DecreaseDamageItem();
+                        _availableItems.Add(decreaseDamageItem);
+                        _playerAttackItems.Add(decreaseDamageItem);
                         break;
                     case ItemType.add_decrease_defense:
-                        var itemJ = new DecreaseDefenseItem();
-                        _availableItems.Add(itemJ);
-                        _playerAttackItems.Add(itemJ);
-                        _playerDefenseItems.Add(itemJ);
+                        var decreaseDefenseItem = new DecreaseDefenseItem();
+                        _availableItems.Add(decreaseDefenseItem);
+                        _playerAttackItems.Add(decreaseDefenseItem);
+                        _playerDefenseItems.Add(decreaseDefenseItem);
                         break;
                     case ItemType.enable_poisoning:
                         break;
