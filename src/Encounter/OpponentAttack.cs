@@ -132,7 +132,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		protected override IEnumerator PlayCoroutine(Action callback)
 		{
-			TimerElement timer = _battle.Timer as TimerElement;
+			TimerElement timer = _battle.Timer;
 			yield return StartCoroutine(AttackIntroCoroutine());
 			yield return StartCoroutine(AfterAttackIntroCoroutine());
 			Coroutine attack = StartCoroutine(SimulateOpponentAttck());

@@ -16,7 +16,7 @@ namespace RallaLia.DiceBreaker.Encounter
         public IEnumerator ExecuteCoroutine()
         {
 			BattleManager battle = SingleSceneSingleton<BattleManager>.Instance;
-			Visual.TimerElement timer = battle.Timer as Visual.TimerElement;
+			Visual.TimerElement timer = battle.Timer;
 			battle.OpponentBehaviour.PrepareAttack();
             // initial transition, we want to uncover screen
             battle.PlayerStatusPowerups.Show();
@@ -25,7 +25,7 @@ namespace RallaLia.DiceBreaker.Encounter
             battle.OpponentStatus.Show();
 			battle.OpponentBehaviour.Show();
 			battle.OpponentBehaviour.PlayChargingEnergy();
-			(battle.DiceThrowResults as Visual.ShowDiceThrowResults).Show(battle.OpponentTurnData.DiceThrowResults, false);
+			battle.DiceThrowResults.Show(battle.OpponentTurnData.DiceThrowResults, false);
 			timer.Show();
             Singleton<ScreenTransitionManager>.Instance.Uncover();
             while (Singleton<ScreenTransitionManager>.Instance.Phase != TransitionPhase.Uncovered)

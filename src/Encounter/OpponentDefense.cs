@@ -100,7 +100,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
 		protected override IEnumerator PlayCoroutine(System.Action callback)
 		{
-			TimerElement timer = _battle.Timer as TimerElement;
+			TimerElement timer = _battle.Timer;
 			yield return StartCoroutine(DefenseIntroCoroutine());
 			bool infoDone = false;
 			_battle.BattleInfo.ShowMessage(LocalizationManager.GetLocalizedString("MAKE_HIM_CRY"), delegate

@@ -30,10 +30,10 @@ namespace RallaLia.DiceBreaker.Encounter
         public void Initialize()
         {
             BattleManager battle = SingleSceneSingleton<BattleManager>.Instance;
-            var controlsUi = (battle.DiceThrowResultsControls as Visual.DiceThrowResultsUi);
+            var controlsUi = battle.DiceThrowResultsControls;
             controlsUi.GoButton.onClick.AddListener(OnGoButtonClick);
-            (battle.DiceDesiredValue as Visual.DiceDesiredValue).OnSelected += OnDesiredValueSelected;
-            var results = (battle.PlayerDiceThrowResults as Visual.DiceThrowResults);
+            battle.DiceDesiredValue.OnSelected += OnDesiredValueSelected;
+            var results = battle.PlayerDiceThrowResults;
             for (int i = 0; i < results.DiceWidgets.Length; i++)
             {
                 results.DiceWidgets[i].OnClick = OnDiceClick;
@@ -62,7 +62,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
             if (toRedrawCount < _maxToRedraw || d.Value != d.DesiredValue)
             {
-                var desiredValueControl = (SingleSceneSingleton<BattleManager>.Instance.DiceDesiredValue as Visual.DiceDesiredValue);
+                var desiredValueControl = SingleSceneSingleton<BattleManager>.Instance.DiceDesiredValue;
                 SoundManager.PlayButtonClick();
                 desiredValueControl.Show(d);
             }
@@ -83,7 +83,7 @@ namespace RallaLia.DiceBreaker.Encounter
 
         private void UpdateUI()
         {
-            var controlsUi = (SingleSceneSingleton<BattleManager>.Instance.DiceThrowResultsControls as DiceThrowResultsUi);
+            var controlsUi = SingleSceneSingleton<BattleManager>.Instance.DiceThrowResultsControls;
             controlsUi.ToRollText.text = CountRedrawed() + " / " + _maxToRedraw;
             // The predicted time is divided by 10 to get the displayed unit.
             controlsUi.TotalTimeText.text = String.Format(LocalizationManager.GetLocalizedString("TIME_FORMAT"), SingleSceneSingleton<BattleManager>.Instance.PlayerTurnData.GetPredictedAttackTime() / 10f);
@@ -111,7 +111,7 @@ namespace RallaLia.DiceBreaker.Encounter
             UnlockAchivments(battle.PlayerTurnData.DiceThrowResults);
             // Must come before UpdateUI and before any dice click, because both read the limit.
             _maxToRedraw = DiceBreakerRules.MaxDicesToRedraw(battle.PlayerTurnData.DiceThrowResults);
-            (battle.PlayerDiceThrowResults as DiceThrowResults).Show(battle.PlayerTurnData.DiceThrowResults);
+            battle.PlayerDiceThrowResults.Show(battle.PlayerTurnData.DiceThrowResults);
             battle.DiceThrowResultsControls.Show();
             UpdateUI();
             Singleton<SoundManager>.Instance.PlaySFX(SingleSceneSingleton<BattleFxManager>.Instance.CLIP_DICE_FALL);

@@ -14,7 +14,7 @@ namespace RallaLia.DiceBreaker.Encounter
         public IEnumerator ExecuteCoroutine()
         {
 			BattleManager battle = SingleSceneSingleton<BattleManager>.Instance;
-			Visual.TimerElement timer = battle.Timer as Visual.TimerElement;
+			Visual.TimerElement timer = battle.Timer;
             // initial transition, we want to uncover screen
             battle.PlayerStatusPowerups.Show();
             battle.OpponentStatusPowerups.Show();
@@ -22,7 +22,7 @@ namespace RallaLia.DiceBreaker.Encounter
             battle.PlayerStatus.Show();
 			battle.PlayerBehaviour.Show();
 			battle.PlayerBehaviour.PlayChargingEnergy();
-			(battle.DiceThrowResults as Visual.ShowDiceThrowResults).Show(battle.PlayerTurnData.DiceThrowResults);
+			battle.DiceThrowResults.Show(battle.PlayerTurnData.DiceThrowResults);
 			timer.Show();
             Singleton<ScreenTransitionManager>.Instance.Uncover();
 			// The sound starts together with the uncover, not after it.

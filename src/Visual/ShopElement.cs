@@ -33,8 +33,8 @@ namespace RallaLia.DiceBreaker.Visual
         {
             // The casts expect BattleManager to hold these concrete types. If it doesn't, the
             // fields are null and the subscriptions below throw.
-            _shopKeeper = SingleSceneSingleton<BattleManager>.Instance.ShopKeeper as ShopKeeperController;
-            _itemsCarusel = SingleSceneSingleton<BattleManager>.Instance.ShopItems as ShopItemsCarusel;
+            _shopKeeper = SingleSceneSingleton<BattleManager>.Instance.ShopKeeper;
+            _itemsCarusel = SingleSceneSingleton<BattleManager>.Instance.ShopItems;
             _itemsCarusel.OnItemSelected += OnItemSelected;
             _itemsCarusel.OnItemDeselected += HideLabels;
         }
