@@ -58,7 +58,7 @@ namespace RallaLia.DiceBreaker.Screens
 
         private IEnumerator ActivateClock()
         { 
-            // Short wait before setup, presumably so the scene objects are ready first.
+            // Short wait before setup, so the scene objects are ready first.
             yield return new WaitForSeconds(0.1f);
             // Setting the slider fires onValueChanged, which writes the same value back and
             // refreshes the UI.

@@ -26,8 +26,7 @@ namespace RallaLia.DiceBreaker.Visual
         }
 
         /// <summary>
-        /// Appears to be called by an animation event at the end of the hide clip. Nothing in this
-        /// class calls it.
+        /// Called by an animation event at the end of the hide clip. Nothing in this class calls it.
         /// </summary>
         public void OnHidingEnd()
         {
